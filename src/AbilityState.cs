@@ -1,0 +1,8 @@
+public enum AbilityState
+{
+	Init,
+	Unavailable,
+	Ready,
+	Active,
+	Cooldown
+}

@@ -1,0 +1,6 @@
+public enum CollectableType
+{
+	Coin = 0,
+	Key,
+	Chest
+}

@@ -1,0 +1,31 @@
+	public static class GoogleData
+	{
+		public const string achievement_hophop = "ACHIEVEMENT_ID_HOPHOP";
+		public const string achievement_mr_x = "ACHIEVEMENT_ID_MR_X";
+		public const string achievement_guiding_thread = "ACHIEVEMENT_ID_GUIDING_THREAD";
+		public const string achievement_plucked_from_the_bush = "ACHIEVEMENT_ID_PLUCKED_FROM_THE_BUSH";
+		public const string achievement_through_the_parks = "ACHIEVEMENT_ID_THROUGH_THE_PARKS";
+		public const string achievement_master_of_the_desert = "ACHIEVEMENT_ID_MASTER_OF_THE_DESERT";
+		public const string achievement_master_of_the_swamps = "ACHIEVEMENT_ID_MASTER_OF_THE_SWAMPS";
+		public const string achievement_master_of_the_oasis = "ACHIEVEMENT_ID_MASTER_OF_THE_OASIS";
+		public const string achievement_on_the_books_pages = "ACHIEVEMENT_ID_ON_THE_BOOKS_PAGES";
+		public const string achievement_marathon = "ACHIEVEMENT_ID_MARATHON";
+		public const string achievement_through_the_oasis = "ACHIEVEMENT_ID_THROUGH_THE_OASIS";
+		public const string achievement_large_party = "ACHIEVEMENT_ID_LARGE_PARTY";
+		public const string achievement_master_of_the_ponds = "ACHIEVEMENT_ID_MASTER_OF_THE_PONDS";
+		public const string achievement_master_of_the_gardens = "ACHIEVEMENT_ID_MASTER_OF_THE_GARDENS";
+		public const string achievement_everybody_go_to_masquerade = "ACHIEVEMENT_ID_EVERYBODY_GO_TO_MASQUERADE";
+		public const string achievement_found_in_sand = "ACHIEVEMENT_ID_FOUND_IN_SAND";
+		public const string achievement_through_the_gardens = "ACHIEVEMENT_ID_THROUGH_THE_GARDENS";
+		public const string achievement_through_the_ponds = "ACHIEVEMENT_ID_THROUGH_THE_PONDS";
+		public const string achievement_picked_up_from_bottom = "ACHIEVEMENT_ID_PICKED_UP_FROM_BOTTOM";
+		public const string achievement_through_the_desert = "ACHIEVEMENT_ID_THROUGH_THE_DESERT";
+		public const string achievement_big_spender = "ACHIEVEMENT_ID_BIG_SPENDER";
+		public const string achievement_friendly = "ACHIEVEMENT_ID_FRIENDLY";
+		public const string achievement_a_sweet_tooth = "ACHIEVEMENT_ID_A_SWEET_TOOTH";
+		public const string achievement_through_the_swamp = "ACHIEVEMENT_ID_THROUGH_THE_SWAMP";
+		public const string achievement_master_of_the_parks = "ACHIEVEMENT_ID_MASTER_OF_THE_PARKS";
+		public const string achievement_update_the_wardrobe = "ACHIEVEMENT_ID_UPDATE_THE_WARDROBE";
+		public const string achievement_wormsign = "ACHIEVEMENT_ID_WORMSIGN";
+		public const string achievement_meditation = "ACHIEVEMENT_ID_MEDITATION";
+	};

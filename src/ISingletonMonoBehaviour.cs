@@ -1,0 +1,3 @@
+interface ISingletonMonoBehaviour {
+	bool isSingletonObject { get; }
+}

@@ -1,0 +1,6 @@
+public enum LevelState {
+	Intro,
+	Active,
+	Outro,
+	Finished,
+}

@@ -1,0 +1,6 @@
+public enum LevelType {
+	Tristar,
+	Squirrels,
+	Home,
+	Special
+}

@@ -1,0 +1,8 @@
+public enum PortalColor {
+	Blue,
+	Red,
+	Magenta,
+	Green,
+	Yellow,
+	White,
+}

@@ -1,0 +1,6 @@
+public enum SimplePlayMode {
+	Disabled,
+	Click,
+	Loop,
+	Random,
+}
