@@ -155,7 +155,7 @@ public class CharDef
         // announced.
         this.IsAvailable = true;
         Database.Save(true);
-        Immortal.OnCharUnlocked(this.Id);
+        Immortal.OnCharUnlocked.Invoke(this.Id);
         MyAnalytics.LogCharUnlock(this.Id);
         Achievements.AchievNewCharacter();
         return true;

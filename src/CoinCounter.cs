@@ -24,7 +24,7 @@ public class CoinCounter : MonoBehaviour
     {
         Shine.gameObject.Off();
         var level = Semaphore.LastLevel();
-        if (level.Type != LevelType.Linear)
+        if (level.Type != LevelType.Tristar)
         {
             gameObject.Off();
             return;

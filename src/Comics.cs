@@ -1,5 +1,5 @@
 using System.Collections;
-using Immortal;
+using static Immortal;
 using JetBrains.Annotations;
 using TMPro;
 using UnityEngine;

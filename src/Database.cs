@@ -217,7 +217,7 @@ public static class Database
         {
             index = UnityEngine.Random.Range(0, Levels.Length);
             var test = Levels[index];
-            if(test.Mode == LevelMode.Locked || test.Type != LevelType.Garden)
+            if(test.Mode == LevelMode.Locked || test.Type != LevelType.Tristar)
             {
                 index = -1;
             }

@@ -137,7 +137,7 @@ public class EndLevelWindow : MonoBehaviour
 		Shop.RefreshBar(false);
 		// Mode values are compared by order, NoStar below Star1 below Star2 below Star3; each lock
 		// shows while the mode is still below what its tab needs.
-		Lock1.enabled = level.Mode < LevelMode.NoStar;
+		Lock1.enabled = level.Mode < LevelMode.Unlocked;
 		Lock2.enabled = level.Mode < LevelMode.Star1;
 		Lock3.enabled = level.Mode < LevelMode.Star2;
 		UITools.Off(InterfaceRoot);
@@ -187,7 +187,7 @@ public class EndLevelWindow : MonoBehaviour
 				// A star is granted only when this run's goal is the next one missing: Star1 needs
 				// NoStar, Star2 needs Star1 and all coins, Star3 needs Star2 and a time under the
 				// limit. Replaying an earned goal logs a no-star result.
-				if (level.Mode == LevelMode.NoStar)
+				if (level.Mode == LevelMode.Unlocked)
 				{
 					AudioController.Play(SoundStar, 1f, 1f, 0f);
 					_anim.SetTrigger("Star1");
@@ -288,7 +288,7 @@ public class EndLevelWindow : MonoBehaviour
 		Star1.gameObject.SetActive(level.Mode >= LevelMode.Star1);
 		Star2.gameObject.SetActive(level.Mode >= LevelMode.Star2);
 		Star3.gameObject.SetActive(level.Mode >= LevelMode.Star3);
-		Tab1.interactable = level.Mode >= LevelMode.NoStar;
+		Tab1.interactable = level.Mode >= LevelMode.Unlocked;
 		Tab2.interactable = level.Mode >= LevelMode.Star1;
 		Tab3.interactable = level.Mode >= LevelMode.Star2;
 		// OnTabsChanged sets _cancelFlag, so the flag must be cleared after this call or the

@@ -25,7 +25,7 @@ public class Immortal : MonoBehaviour {
 	[SerializeField]
 	public LoadingProgress LevelProgress = new LoadingProgress();
 
-	public static CharUnlocked OnCharUnlocked   = new CharUnlocked ();
+	public static CharacterOperation OnCharUnlocked   = new CharacterOperation ();
 	public        UnityEvent   LoadingStart     = new UnityEvent();
 	public        UnityEvent   LoadingStop      = new UnityEvent();
 	public        UnityEvent   OnCurrency       = new UnityEvent();

@@ -1,4 +1,4 @@
-using Immortal;
+using static Immortal;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;

@@ -386,7 +386,7 @@ public class Level : MonoBehaviour {
         Girl.FinishLevel();
         HideInterface();
         AudioController.StopMusic(1);
-        if (!string.IsNullOrEmpty(SoundOutro) && LevelTask == LevelType.Normal) {
+        if (!string.IsNullOrEmpty(SoundOutro) && LevelTask == LevelType.Tristar) {
             AudioController.Play(SoundOutro);
         }
         OnLevelFinished.Invoke();

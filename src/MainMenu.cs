@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
-using System.Runtime.Remoting.Messaging;
-using Immortal;
+using static Immortal;
 using JetBrains.Annotations;
 using TMPro;
 using UnityEngine;
@@ -124,25 +123,25 @@ public class MainMenu : MonoBehaviour
 	private IEnumerator ComicsAndMap()
 	{
 		yield return StartCoroutine(Comics.ShowComics());
-		Main.LoadMap();
+		LoadMap();
 	}
 
 	private IEnumerator ComicsAndLibrary()
 	{
 		yield return StartCoroutine(Comics.ShowComics());
-		Main.LoadHome();
+		LoadHome();
 	}
 
 	private IEnumerator ComicsAndCards()
 	{
 		yield return StartCoroutine(Comics.ShowComics());
-		Main.LoadCards();
+		LoadCards();
 	}
 	
     private IEnumerator ComicsAndChars()
     {
         yield return StartCoroutine(Comics.ShowComics());
-        Main.LoadCharacters();
+        LoadCharacters();
     }
 
 	public void TotalReset()

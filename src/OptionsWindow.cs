@@ -1,4 +1,4 @@
-using Immortal;
+using static Immortal;
 using JetBrains.Annotations;
 using TMPro;
 using UnityEngine;
@@ -46,13 +46,13 @@ public class OptionsWindow : MonoBehaviour
 	private void Awake()
 	{
 		_win = GetComponent<BaseWindow>();
-		Main.LocaleChanged.AddListener(OnLocaleChanged);
+		LocaleChanged.AddListener(OnLocaleChanged);
 		OnLocaleChanged();
 	}
 
 	private void OnDestroy()
 	{
-		Main.LocaleChanged.RemoveListener(OnLocaleChanged);
+		LocaleChanged.RemoveListener(OnLocaleChanged);
 	}
 
 	private void OnLocaleChanged()
@@ -146,7 +146,7 @@ public class OptionsWindow : MonoBehaviour
 
 	public void OpenOptions()
 	{
-		UITools.Turn(DebugRoot, Immortal.Main.GodMode);
+		UITools.Turn(DebugRoot, Immortal.GodMode);
 		Refresh();
 		_win.Open();
 	}
@@ -176,7 +176,7 @@ public class OptionsWindow : MonoBehaviour
 			Database.HardReset();
 			DeleteProgress.text = Local.T._("DONE");
             Menu.ShowCharacterModel(Database.Data.CharacterId);
-			Immortal.Main.CurrencyUpdated();
+			Immortal.CurrencyUpdated();
 		}
 	}
 }

@@ -16,7 +16,7 @@ public class PartialItem : MonoBehaviour
         /// enum's name string.
         /// </summary>
         Anubis1, Bonsai1, Chess1, Chest1, Column1, Dragon1, Fan1, Cart1, Mushroom1, Pagoda1, Shell1, Snail1, Sphinx1, Clock1, Turtle1,
-        Anubis2, Bonsai2, Chess2, Chest2, Column2, Dragon2, Fan2, Cart2, Mushroom2, Pagoda2, Shell2, Snail2, Sphinx2, Clock2, Turtle2
+        Anubis2, Bonsai2, Chess2, Chest2, Column2, Dragon2, Fan2, Cart2, Mushroom2, Pagoda2, Shell2, Snail2, Sphinx2, Clock2, Turtle2, Animal
     }
 
     public Variant Current;

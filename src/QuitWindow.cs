@@ -1,4 +1,5 @@
 using JetBrains.Annotations;
+using Local;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,0 +1,15 @@
+// The prefabs the game instantiates, built once in code at boot and kept as assets: LinkManager's named prefabs
+// (a character per CharDef.PrefabKey, the mobs) and the prefabs the scenes' components hold.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Player {
+	public static partial class Prefabs {
+		/// <summary>Every named prefab LinkManager hands out.</summary>
+		public static readonly List<GameObject> All = new List<GameObject>();
+
+		public static void Build() {
+			All.Clear();
+		}
+	}
+}

@@ -1,0 +1,114 @@
+// The engine host's loop: boots the game, runs frames at a fixed step and carries out the user's actions,
+// for the console start and for the tests alike.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace Player {
+	public static class Runner {
+		public const float Step = 1f / 30f;
+		/// <summary>Frames run after each action, in seconds.</summary>
+		public const float After = 0.25f;
+		public static Action<string> Out = Console.WriteLine;
+
+		/// <summary>A fresh engine: prefabs and the boot scene built, Immortal's resources ready.</summary>
+		public static void Boot() {
+			Host.Reset();
+			PlayerPrefs.Reload();
+			Immortal.ResourcesOk = false;
+			Immortal.CurrScreen = Immortal.PrevScreen = GameScreens.Init;
+			Host.SceneBuilder = Scenes.Build;
+			Host.BeginBuild();
+			Prefabs.Build();
+			Scenes.Boot();
+			Host.EndBuild();
+			Immortal.ResourcesOk = true;
+		}
+
+		public static void Frames(float seconds) {
+			for (var t = 0f; t < seconds - 1e-4f && !Host.QuitRequested; t += Step) Host.Step(Step);
+		}
+
+		/// <summary>Runs frames until the condition holds or the time is out; true when it holds.</summary>
+		public static bool Until(Func<bool> done, float seconds = 30f) {
+			for (var t = 0f; t < seconds && !done(); t += Step) Host.Step(Step);
+			return done();
+		}
+
+		/// <summary>The live object at a path of names ("Canvas/Play"), matched at the end of its full path; active ones first.</summary>
+		public static GameObject Find(string path) {
+			var parts = path.Trim('/').Split('/');
+			var all = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).ToList();
+			var hidden = Object.FindObjectsOfType<Transform>().SelectMany(t => t.GetComponentsInChildren<Transform>(true)).Select(t => t.gameObject);
+			foreach (var go in all.Concat(hidden)) {
+				var t = go.transform;
+				var i = parts.Length - 1;
+				while (i >= 0 && t != null && t.name == parts[i]) { t = t.parent; i--; }
+				if (i < 0) return go;
+			}
+			return null;
+		}
+
+		static GameObject Need(string path) => Find(path) ?? throw new ArgumentException("No object " + path);
+
+		public static void Click(string path) => UIInput.Click(Need(path));
+		public static void Toggle(string path, bool on) { var t = Need(path).GetComponent<UnityEngine.UI.Toggle>(); if (t.interactable) t.isOn = on; }
+		public static void Slide(string path, float value) => UIInput.Slide(Need(path), value);
+		public static void Drag(string path, float dx, float dy) => UIInput.Drag(Need(path), new Vector2(dx, dy));
+		public static void Hold(KeyCode key, float seconds) {
+			Input.SetKey(key, true);
+			Frames(Math.Max(seconds, Step));
+			Input.SetKey(key, false);
+		}
+
+		/// <summary>The texts the active UI shows, in hierarchy order, and the currency bar.</summary>
+		public static List<string> Look() {
+			var lines = new List<string>();
+			foreach (var root in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+				foreach (var text in root.GetComponentsInChildren<TMP_Text>())
+					if (text.enabled && !string.IsNullOrEmpty(text.text)) lines.Add(text.name + ": " + text.text.Replace("\n", " "));
+			var d = Database.Data;
+			if (d != null) lines.Add($"[Bar] Coins {d.Purse}  Candy {d.Candy}  Balls {d.GuideBall}  Gems {d.Gems}  Energy {(d.UnlimitedPower ? "INFINITE" : d.Energy.ToString())}  ({Immortal.CurrScreen})");
+			return lines;
+		}
+
+		/// <summary>One typed action: click, toggle, slide, drag, hold, wait, look, quit. False once the game quits.</summary>
+		public static bool Do(string line) {
+			var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0 || words[0].StartsWith("#")) return true;
+			string Rest(int tail) => string.Join(" ", words.Skip(1).Take(words.Length - 1 - tail));
+			float Num(int i) => float.Parse(words[words.Length - i], CultureInfo.InvariantCulture);
+			try {
+				switch (words[0].ToLowerInvariant()) {
+					case "click": Click(Rest(0)); break;
+					case "toggle": Toggle(Rest(1), words[words.Length - 1] != "off"); break;
+					case "slide": Slide(Rest(1), Num(1)); break;
+					case "drag": Drag(Rest(2), Num(2), Num(1)); break;
+					case "hold": Hold((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true), words.Length > 2 ? Num(1) : Step); break;
+					case "wait": Frames(Num(1)); return !Host.QuitRequested;
+					case "look": foreach (var l in Look()) Out(l); return true;
+					case "quit": return false;
+					default: Out("Unknown action: " + words[0] + " (click, toggle, slide, drag, hold, wait, look, quit)"); return true;
+				}
+			} catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException) {
+				Out("Cannot " + line + ": " + e.Message);
+			}
+			Frames(After);
+			return !Host.QuitRequested;
+		}
+	}
+
+	public static class Program {
+		public static void Main() {
+			Runner.Boot();
+			string line;
+			while ((line = Console.ReadLine()) != null && Runner.Do(line)) { }
+		}
+	}
+}

@@ -1,6 +1,0 @@
-public enum SimplePlayMode {
-	Disabled,
-	Click,
-	Loop,
-	Random,
-}

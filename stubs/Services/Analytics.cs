@@ -1,0 +1,12 @@
+// Stand-in for Unity Analytics (UnityEngine.Analytics): plain, events are printed to the console.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.Analytics {
+	public static class Analytics {
+		public static void CustomEvent(string customEventName, IDictionary<string, object> eventData) {
+			Console.WriteLine("[Analytics] " + customEventName + " {" + string.Join(",", eventData.Select(p => p.Key + "=" + p.Value)) + "}");
+		}
+	}
+}

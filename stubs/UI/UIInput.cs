@@ -1,0 +1,61 @@
+// Stand-in for the EventSystem's input module: delivers the player's clicks, drags, hovers and slides to UI objects.
+using System;
+using System.Linq;
+using UnityEngine.UI;
+
+namespace UnityEngine.EventSystems {
+	public static class UIInput {
+		private static GameObject _over;
+
+		// The object itself or its nearest ancestor with an enabled handler of T, as the event system picks it.
+		public static GameObject Target<T>(GameObject go) where T : IEventSystemHandler {
+			for (var t = go ? go.transform : null; t != null; t = t.parent) {
+				if (Handlers<T>(t.gameObject).Length > 0) return t.gameObject;
+			}
+			return null;
+		}
+
+		public static void Send<T>(GameObject go, Action<T> call) where T : IEventSystemHandler {
+			if (go) foreach (var h in Handlers<T>(go)) call(h);
+		}
+
+		private static T[] Handlers<T>(GameObject go) {
+			if (!go.activeInHierarchy) return new T[0];
+			return go.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray();
+		}
+
+		private static PointerEventData Data(GameObject go) {
+			var p = (Vector2)go.transform.position;
+			return new PointerEventData(null) { position = p, pressPosition = p };
+		}
+
+		public static void Click(GameObject go) {
+			var d = Data(go);
+			Send<IPointerDownHandler>(Target<IPointerDownHandler>(go), h => h.OnPointerDown(d));
+			Send<IPointerUpHandler>(Target<IPointerUpHandler>(go), h => h.OnPointerUp(d));
+			Send<IPointerClickHandler>(Target<IPointerClickHandler>(go), h => h.OnPointerClick(d));
+		}
+
+		public static void Drag(GameObject go, Vector2 delta) {
+			var d = Data(go);
+			var target = Target<IDragHandler>(go);
+			Send<IBeginDragHandler>(target, h => h.OnBeginDrag(d));
+			d.delta = delta;
+			d.position += delta;
+			Send<IDragHandler>(target, h => h.OnDrag(d));
+			Send<IEndDragHandler>(target, h => h.OnEndDrag(d));
+		}
+
+		// The pointer leaves the object it was over and enters go (none when go is null).
+		public static void Hover(GameObject go) {
+			if (_over) Send<IPointerExitHandler>(Target<IPointerExitHandler>(_over), h => h.OnPointerExit(Data(_over)));
+			_over = go;
+			if (go) Send<IPointerEnterHandler>(Target<IPointerEnterHandler>(go), h => h.OnPointerEnter(Data(go)));
+		}
+
+		public static void Slide(GameObject go, float value) {
+			var s = go.GetComponent<Slider>();
+			if (s && s.interactable && s.isActiveAndEnabled) s.value = value;
+		}
+	}
+}
