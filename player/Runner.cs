@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -20,15 +22,28 @@ namespace Player {
 		/// <summary>A fresh engine: prefabs and the boot scene built, Immortal's resources ready.</summary>
 		public static void Boot() {
 			Host.Reset();
-			PlayerPrefs.Reload();
-			Immortal.ResourcesOk = false;
-			Immortal.CurrScreen = Immortal.PrevScreen = GameScreens.Init;
+			FreshStatics();
 			Host.SceneBuilder = Scenes.Build;
 			Host.BeginBuild();
 			Prefabs.Build();
 			Scenes.Boot();
 			Host.EndBuild();
 			Immortal.ResourcesOk = true;
+		}
+
+		static List<(FieldInfo field, object value)> _statics;
+		/// <summary>Every static field of the game and its stand-ins back at its first value, as in a new process.</summary>
+		static void FreshStatics() {
+			if (_statics != null) {
+				foreach (var (f, v) in _statics) f.SetValue(null, v);
+				return;
+			}
+			_statics = new List<(FieldInfo, object)>();
+			foreach (var t in typeof(Immortal).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)) {
+				RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+				foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsLiteral && !f.IsInitOnly) _statics.Add((f, f.GetValue(null)));
+			}
 		}
 
 		public static void Frames(float seconds) {

@@ -90,7 +90,7 @@ public class TrueTime : MonoBehaviour
     {
         SyncInProgress = true;
 
-        string ntpServer = "pool.ntp.org";
+        string ntpServer = Environment.GetEnvironmentVariable("MAZE_TIME_SERVER") ?? "pool.ntp.org";
 
         var ntpData = new byte[48];
         ntpData[0] = 0x1B;

@@ -72,12 +72,13 @@ namespace Player {
 					var offer = B.Ui<ShopOffer>("Offer" + (j + 1), page);
 					offer.Amount = B.Text("Amount", offer);
 					offer.Price = B.Text("Price", offer);
-					offer.BuyButton = B.Button("Buy", offer, offer.BuyOffer);
+					// The first candy, ball and energy offers are the free grants: no Buy button (their handler is null or free).
+					if (j > 0 || i == 0 || i == 3) offer.BuyButton = B.Button("Buy", offer, offer.BuyOffer);
 					offer.Gem = B.Panel("Gem", offer);
 					offers[i][j] = offer;
 				}
-				if (i == 1) Free(page, "FreeCandy", shop.GrantFreeCandy, out shop.GetFreeCandy, out shop.FreeCandyText, out shop.CandyCountdown, out shop.CandyCountdownValue);
-				if (i == 2) Free(page, "FreeBall", shop.GrantFreeBall, out shop.GetFreeBall, out shop.FreeBallText, out shop.BallCountdown, out shop.BallCountdownValue);
+				if (i == 1) Free(offers[i][0].gameObject, "FreeCandy", shop.GrantFreeCandy, out shop.GetFreeCandy, out shop.FreeCandyText, out shop.CandyCountdown, out shop.CandyCountdownValue);
+				if (i == 2) Free(offers[i][0].gameObject, "FreeBall", shop.GrantFreeBall, out shop.GetFreeBall, out shop.FreeBallText, out shop.BallCountdown, out shop.BallCountdownValue);
 				if (i == 4) {
 					shop.EnergyLimitedRoot = B.Panel("Limited", page);
 					shop.EnergyUnlimitedRoot = B.Panel("Unlimited", page, false);

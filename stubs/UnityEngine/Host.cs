@@ -283,7 +283,12 @@ namespace UnityEngine {
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (EngineType(t) || Serialized(f)) f.SetValue(dst, CopyValue(f.GetValue(src), map));
 		}
-		static bool Serialized(FieldInfo f) => !f.IsNotSerialized && (f.IsPublic && !f.IsInitOnly || f.IsDefined(typeof(SerializeField)));
+		static bool Serialized(FieldInfo f) => !f.IsNotSerialized && (f.IsPublic && !f.IsInitOnly || f.IsDefined(typeof(SerializeField))) && Storable(f.FieldType);
+		static bool Storable(Type t) {
+			if (t.IsArray) return Storable(t.GetElementType());
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Storable(t.GetGenericArguments()[0]);
+			return t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || EngineType(t) || t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t);
+		}
 		static object CopyValue(object v, Dictionary<object, object> map) {
 			if (v == null || v is string || v.GetType().IsValueType) return v;
 			if (map.TryGetValue(v, out var done)) return done;
