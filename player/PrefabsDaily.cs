@@ -1,5 +1,5 @@
 // The daily challenge's prefab: the treasure chest Level places at a collectable's spot in Daily mode (Level.DailyChestPrefab),
-// a trigger Collectable of kind Chest with its pickup starburst.
+// a trigger Collectable of kind Chest with the maze's pickup burst.
 using UnityEngine;
 
 namespace Player {
@@ -10,9 +10,7 @@ namespace Player {
 			DailyChest = Host.MakeAsset(B.Go("DailyChest", (Transform)null, typeof(MeshRenderer)));
 			DailyChest.tag = "Collectable";
 			DailyChest.AddComponent<BoxCollider>().isTrigger = true;
-			var burst = Host.MakeAsset(B.Go("ChestBurst", (Transform)null, typeof(MeshRenderer)));
-			burst.AddComponent<Starburst>().With(s => { s.Rend = burst.GetComponent<MeshRenderer>(); s.Lifetime = 1f; });
-			DailyChest.AddComponent<Collectable>().With(c => { c.Kind = CollectableType.Chest; c.PickupEffect = burst; });
+			DailyChest.AddComponent<Collectable>().With(c => { c.Kind = CollectableType.Chest; c.PickupEffect = PickupBurst; });
 		}
 	}
 }

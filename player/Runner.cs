@@ -72,10 +72,10 @@ namespace Player {
 
 		static GameObject Need(string path) => Find(path) ?? throw new ArgumentException("No object " + path);
 
-		public static void Click(string path) => UIInput.Click(Need(path));
+		public static void Click(string path) => UIInput.Click(Need(path), () => Frames(Step));
 		public static void Toggle(string path, bool on) { var t = Need(path).GetComponent<UnityEngine.UI.Toggle>(); if (t.interactable) t.isOn = on; }
 		public static void Slide(string path, float value) => UIInput.Slide(Need(path), value);
-		public static void Drag(string path, float dx, float dy) => UIInput.Drag(Need(path), new Vector2(dx, dy));
+		public static void Drag(string path, float dx, float dy) => UIInput.Drag(Need(path), new Vector2(dx, dy), () => Frames(After));
 		public static void Hold(KeyCode key, float seconds) {
 			Input.SetKey(key, true);
 			Frames(Math.Max(seconds, Step));
@@ -93,7 +93,7 @@ namespace Player {
 			return lines;
 		}
 
-		/// <summary>One typed action: click, toggle, slide, drag, hold, wait, look, quit. False once the game quits.</summary>
+		/// <summary>One typed action: click, toggle, slide, drag, hover, hold, wait, look, quit. False once the game quits.</summary>
 		public static bool Do(string line) {
 			var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0 || words[0].StartsWith("#")) return true;
@@ -105,11 +105,12 @@ namespace Player {
 					case "toggle": Toggle(Rest(1), words[words.Length - 1] != "off"); break;
 					case "slide": Slide(Rest(1), Num(1)); break;
 					case "drag": Drag(Rest(2), Num(2), Num(1)); break;
+					case "hover": UIInput.Hover(Need(Rest(0))); break;
 					case "hold": Hold((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true), words.Length > 2 ? Num(1) : Step); break;
 					case "wait": Frames(Num(1)); return !Host.QuitRequested;
 					case "look": foreach (var l in Look()) Out(l); return true;
 					case "quit": return false;
-					default: Out("Unknown action: " + words[0] + " (click, toggle, slide, drag, hold, wait, look, quit)"); return true;
+					default: Out("Unknown action: " + words[0] + " (click, toggle, slide, drag, hover, hold, wait, look, quit)"); return true;
 				}
 			} catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException) {
 				Out("Cannot " + line + ": " + e.Message);

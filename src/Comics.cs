@@ -44,7 +44,7 @@ public class Comics : MonoBehaviour, IPointerClickHandler
             }
         }
         
-        KeyboardHelper.AddHandler(Handler, "Comics",10);
+        KeyboardHelper.AddHandler(Handler, "Comics",30);
 
         Time.timeScale = 0.0f;
         _active = true;

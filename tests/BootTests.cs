@@ -7,7 +7,7 @@ public class BootTests {
 	public void ABootWithNoSaveReachesTheMenuWithAFreshSave() {
 		var dir = Play.Boot();
 		Assert.True(File.Exists(Path.Combine(dir, Database.SAVE_FILE)));
-		Assert.True(Database.FirstLaunch);
+		Assert.Contains("Select your starting character", Play.Look());
 		Assert.Equal(GameScreens.MainMenu, Immortal.CurrScreen);
 		Assert.Contains("OnInitialized: PASS", Play.Log);
 		Assert.Contains("Social auth done", Play.Log);
@@ -20,7 +20,7 @@ public class BootTests {
 		Database.Data.Energy = 4;
 		Database.Save();
 		Play.Reboot();
-		Assert.False(Database.FirstLaunch);
+		Assert.DoesNotContain("Select your starting character", Play.Look());
 		Assert.Contains("[Bar] Coins 321  Candy", Play.Look());
 		Assert.Equal(4, Database.Data.Energy);
 	}

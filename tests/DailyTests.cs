@@ -1,8 +1,14 @@
 // Daily challenge: TrueTime's day rules and rewards, and the whole challenge through the player against the local time server.
 using System;
+using System.Diagnostics;
 using System.Globalization;
+using System.IO;
+using System.Linq;
 using System.Reflection;
+using Player;
+using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class DailyTests : IDisposable {
 	static DateTime At(string s) => DateTime.Parse("2030-" + s, CultureInfo.InvariantCulture);
@@ -15,7 +21,56 @@ public class DailyTests : IDisposable {
 		TrueTime.SyncInProgress = start == -1f;
 	}
 
+	public DailyTests() => Now(default, -1f);
 	public void Dispose() => Now(default, -1f);
+
+	/// <summary>Runs tools/timeserver.sh with the given command.</summary>
+	static void TimeServer(string dir, string cmd) => Process.Start("bash", Path.Combine(dir, "tools/timeserver.sh") + " " + cmd).WaitForExit();
+
+	[Fact]
+	public void MissedDayRestartsTheStreakAndTheChestPaysThenTheMenuCountsDown() {
+		// CI starts the time server and names it; run alone, the test starts (and stops) the local one.
+		var repo = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(repo, "tools/timeserver.sh"))) repo = Path.GetDirectoryName(repo);
+		var own = Environment.GetEnvironmentVariable("MAZE_TIME_SERVER") == null && !File.Exists(Path.Combine(repo, ".timeserver/chronyd.pid"));
+		if (own) TimeServer(repo, "start");
+		Environment.SetEnvironmentVariable("MAZE_TIME_SERVER", Environment.GetEnvironmentVariable("MAZE_TIME_SERVER") ?? "127.0.0.1");
+		try {
+			Play.Boot();
+			Assert.True(Runner.Until(() => !TrueTime.SyncInProgress) && TrueTime.IsSync());
+			var d = Database.Data;
+			d.GuideBall = 1;
+			d.FirstDaily = TrueTime.GetTrueTime().AddDays(-6);
+			d.LastDaily = TrueTime.GetTrueTime().AddDays(-2);
+			Play.Do("click Daily/Tab", "wait 1");
+			Assert.Contains("Message: Daily challenge is available\nCountdown: START\nDay: Today\nCoins: 100 coins", Play.Look());
+			Play.Do("click Daily/Start", "wait 3");
+			Runner.Click("Left/Ball");
+			var chest = Object.FindObjectsOfType<Collectable>().Single();
+			Assert.Equal((CollectableType.Chest, chest.transform.position), (chest.Kind, Object.FindObjectOfType<MagicBall>().GetComponent<NavMeshAgent>().destination));
+			Play.Do("hold W 1", "wait 1");
+			Assert.Equal((100, "", -1), (d.Purse, d.LastDailyScene, d.LastDailyChest));
+			Play.Do("wait 4");
+			Assert.Equal((GameScreens.MainMenu, 0f), (Immortal.CurrScreen, Runner.Find("Daily").GetComponent<RectTransform>().anchoredPosition.y));
+			Assert.Contains("Message: Daily challenge available in\nCountdown: <mspace=30>", Play.Look());
+		} finally {
+			if (own) TimeServer(repo, "stop");
+		}
+	}
+
+	[Fact]
+	public void WithoutTheTimeServerThePanelShowsTheErrorAndNoStart() {
+		var server = Environment.GetEnvironmentVariable("MAZE_TIME_SERVER");
+		Environment.SetEnvironmentVariable("MAZE_TIME_SERVER", "127.0.0.2");
+		try {
+			Play.Boot();
+			Play.Do("click Daily/Tab", "wait 1");
+			Assert.Contains("Message: Error: No connection to the Time server\nCountdown: ---", Play.Look());
+			Assert.False(Runner.Find("Daily/Start").GetComponent<UnityEngine.UI.Button>().interactable);
+		} finally {
+			Environment.SetEnvironmentVariable("MAZE_TIME_SERVER", server);
+		}
+	}
 
 	[Theory]
 	[InlineData("05-07 15:00", "05-08 23:00", "05-10 23:30", 4, true, true, "00:30")]	// a day missed

@@ -43,7 +43,7 @@ public class SaveTests {
 	[InlineData("not a save")]
 	public void AnEmptyOrCorruptSaveGivesFreshData(string save) {
 		var dir = Play.Boot(save);
-		Assert.True(Database.FirstLaunch);
+		Assert.Contains("Select your starting character", Play.Look());
 		Assert.Equal(Database.MAX_ENERGY, Database.Data.Energy);
 		Assert.Equal(0, Database.Data.Purse);
 		Assert.Equal(save != "", Play.Log.Exists(l => l.Contains("[ERROR] Corrupted save (code 1)")));

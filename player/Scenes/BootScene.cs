@@ -47,8 +47,8 @@ namespace Player {
 			for (var i = 0; i < 5; i++) {
 				var tab = i;
 				var b = B.Button(names[i], bar, () => Shop.OpenShop(tab));
-				shop.Counters[i] = B.Text("Counter", b);
-				shop.Deltas[i] = B.Text("Delta", b);
+				shop.Counters[i] = B.Text(names[i] + "Count", b);
+				shop.Deltas[i] = B.Text(names[i] + "Delta", b);
 				shop.Anims[i] = b.gameObject.AddComponent<Animator>();
 			}
 			shop.EnergyCountdown = B.Text("EnergyCountdown", bar);
@@ -103,10 +103,10 @@ namespace Player {
 			return shop;
 		}
 
-		static void Free(GameObject page, string name, UnityEngine.Events.UnityAction grant, out Button get, out TextMeshProUGUI label, out GameObject countdown, out TextMeshProUGUI value) {
-			get = B.Button(name, page, grant);
+		static void Free(GameObject offer, string name, UnityEngine.Events.UnityAction grant, out Button get, out TextMeshProUGUI label, out GameObject countdown, out TextMeshProUGUI value) {
+			get = B.Button(name, offer, grant);
 			label = B.Text("Label", get);
-			countdown = B.Panel(name + "Countdown", page, false);
+			countdown = B.Panel(name + "Countdown", offer, false);
 			value = B.Text("Value", countdown);
 		}
 	}

@@ -1,6 +1,5 @@
 // The main menu: menu buttons, the character preview anchor, the first-launch character window, comics, options
 // (sound, music, joystick, language, links, reset), quit and rate windows, the logo cube and letters, the daily panel.
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -15,10 +14,10 @@ namespace Player {
 			var version = B.Ui<Text>("Version", canvas);
 			// Buttons are wired to the menu once it exists; its Start must follow the windows' Start (CloseOnStart).
 			MainMenu menu = null;
-			B.Button("Play", canvas, "Play", () => menu.DoPlay());
-			var home = B.Button("Library", canvas, "Library", () => menu.DoLoadHome());
-			B.Button("Cards", canvas, "Cards", () => menu.DoLoadCards());
-			var chars = B.Button("Characters", canvas, "Characters", () => menu.DoLoadCharacter());
+			B.Button("Play", canvas, () => menu.DoPlay());
+			var home = B.Button("Library", canvas, () => menu.DoLoadHome());
+			B.Button("Cards", canvas, () => menu.DoLoadCards());
+			var chars = B.Button("Characters", canvas, () => menu.DoLoadCharacter());
 
 			var first = B.Window<BaseWindow>("FirstCharWindow", canvas, out var fw);
 			var selectChar = B.Text("Title", fw);
@@ -32,10 +31,10 @@ namespace Player {
 			var rateLater = B.Text("Label", B.Button("Later", rw, rate.Close));
 			var rateNever = B.Text("Label", B.Button("Never", rw, () => { menu.DoRateNever(); rate.Close(); }));
 
-			var options = BuildOptions(canvas, () => menu);
+			var options = BuildOptions(canvas);
 			options.RateTitle = rateTitle; options.RateText = rateText;
 			options.ButtonRateNow = rateNow; options.ButtonRateLater = rateLater; options.ButtonRateNever = rateNever;
-			B.Button("Options", canvas, "Options", options.OpenOptions);
+			B.Button("Options", canvas, options.OpenOptions);
 
 			var quit = B.Window<BaseWindow>("QuitWindow", canvas, out var qw).gameObject.AddComponent<QuitWindow>();
 			quit.Message = B.Text("Message", qw);
@@ -68,7 +67,7 @@ namespace Player {
 			options.Menu = menu;
 		}
 
-		static OptionsWindow BuildOptions(Canvas canvas, System.Func<MainMenu> menu) {
+		static OptionsWindow BuildOptions(Canvas canvas) {
 			var win = B.Window<BaseWindow>("OptionsWindow", canvas, out var root);
 			var o = win.gameObject.AddComponent<OptionsWindow>();
 			o.SliderSound = B.Slider("Sound", root, 0, 1, o.EventChangedSound);
@@ -86,13 +85,13 @@ namespace Player {
 			o.Language = B.Text("Label", lang);
 			foreach (var l in new[] { "en", "ru", "es" }) B.Toggle(l, lang).group = group;
 
-			B.Button("Save", root, "Save", o.SaveOptions);
-			B.Button("Cancel", root, "Cancel", o.CancelOptions);
+			B.Button("Save", root, o.SaveOptions);
+			B.Button("Cancel", root, o.CancelOptions);
 
-			o.RateGameLabel = B.Text("Label", B.Button("RateGame", root, () => menu().DoRateGame()));
-			o.FeedbackLabel = B.Text("Label", B.Button("Feedback", root, () => menu().DoFeedback()));
-			o.EulaLabel = B.Text("Label", B.Button("Eula", root, () => menu().OpenLicense()));
-			o.PrivacyLabel = B.Text("Label", B.Button("Privacy", root, () => menu().OpenPrivacy()));
+			o.RateGameLabel = B.Text("Label", B.Button("RateGame", root, () => o.Menu.DoRateGame()));
+			o.FeedbackLabel = B.Text("Label", B.Button("Feedback", root, () => o.Menu.DoFeedback()));
+			o.EulaLabel = B.Text("Label", B.Button("Eula", root, () => o.Menu.OpenLicense()));
+			o.PrivacyLabel = B.Text("Label", B.Button("Privacy", root, () => o.Menu.OpenPrivacy()));
 			B.Button("Facebook", root, o.ButtonFb);
 			B.Button("VK", root, o.ButtonVk);
 			B.Button("GoogleGames", root, o.ButtonGoogleGames);
@@ -105,7 +104,7 @@ namespace Player {
 			o.Confirm2 = B.Toggle("Confirm2", reset);
 			o.Confirm3 = B.Toggle("Confirm3", reset);
 			o.DeleteProgress = B.Text("DeleteProgress", reset);
-			B.Button("ResetProgress", reset, "Reset", o.ResetProgress);
+			B.Button("ResetProgress", reset, o.ResetProgress);
 			o.DebugRoot = B.Panel("Debug", root, false);
 			return o;
 		}
@@ -137,12 +136,12 @@ namespace Player {
 		// The 3D logo: a cube turned by dragging (its rigidbody spins and slows down) and the hoverable letters of INAMAZE.
 		static void BuildLogo() {
 			var logo = B.Go("Logo", (Transform)null);
-			var cube = B.Go("Cube", logo, typeof(BoxCollider), typeof(CubeLogo));
+			var cube = B.Go("Cube", logo, typeof(CubeLogo));
 			var rb = cube.AddComponent<Rigidbody>();
 			rb.useGravity = false;
 			rb.angularDrag = 1f;
 			foreach (var s in new[] { "I", "N", "A1", "M", "A2", "Z", "E" })
-				B.Go(s, logo, typeof(BoxCollider)).AddComponent<LogoLetter>().State = s;
+				B.Go(s, logo).AddComponent<LogoLetter>().State = s;
 		}
 	}
 }

@@ -29,20 +29,23 @@ namespace UnityEngine.EventSystems {
 			return new PointerEventData(null) { position = p, pressPosition = p };
 		}
 
-		public static void Click(GameObject go) {
+		// held runs while the pointer is down (the player's frames), so a press or a drag lasts as long as a finger's.
+		public static void Click(GameObject go, Action held = null) {
 			var d = Data(go);
 			Send<IPointerDownHandler>(Target<IPointerDownHandler>(go), h => h.OnPointerDown(d));
+			held?.Invoke();
 			Send<IPointerUpHandler>(Target<IPointerUpHandler>(go), h => h.OnPointerUp(d));
 			Send<IPointerClickHandler>(Target<IPointerClickHandler>(go), h => h.OnPointerClick(d));
 		}
 
-		public static void Drag(GameObject go, Vector2 delta) {
+		public static void Drag(GameObject go, Vector2 delta, Action held = null) {
 			var d = Data(go);
 			var target = Target<IDragHandler>(go);
 			Send<IBeginDragHandler>(target, h => h.OnBeginDrag(d));
 			d.delta = delta;
 			d.position += delta;
 			Send<IDragHandler>(target, h => h.OnDrag(d));
+			held?.Invoke();
 			Send<IEndDragHandler>(target, h => h.OnEndDrag(d));
 		}
 

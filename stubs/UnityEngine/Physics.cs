@@ -88,7 +88,15 @@ namespace UnityEngine {
 		static HashSet<(Collider, Collider)> _touching = new HashSet<(Collider, Collider)>();
 
 		internal static void Step(float dt, List<Component> live) {
-			foreach (var rb in live.OfType<Rigidbody>()) rb.Move(dt);
+			// Solid (non-trigger) colliders without a rigidbody stop a rigidbody's own solid colliders from moving into them.
+			var solid = live.OfType<Collider>().Where(c => c.enabled && !c.isTrigger && c.attachedRigidbody == null).ToList();
+			foreach (var rb in live.OfType<Rigidbody>()) {
+				var own = rb.GetComponentsInChildren<Collider>().Where(c => c.enabled && !c.isTrigger).ToList();
+				bool Blocked() => own.Any(o => solid.Any(s => o.bounds.Intersects(s.bounds)));
+				var from = rb.transform.position; var was = Blocked();
+				rb.Move(dt);
+				if (!was && Blocked()) rb.transform.position = new Vector3(from.x, rb.transform.position.y, from.z);
+			}
 			var cols = live.OfType<Collider>().Where(c => c.enabled).ToList();
 			var now = new HashSet<(Collider, Collider)>();
 			foreach (var a in cols) {
@@ -181,7 +189,7 @@ namespace UnityEngine {
 		public Vector3 nextPosition { get => transform.position; set => transform.position = value; }
 		static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z);
 		public bool SetDestination(Vector3 p) { if (!isOnNavMesh) return false; _dest = p; return true; }
-		public void ResetPath() => _dest = null;
+		public void ResetPath() { _dest = null; isStopped = false; } // the stop belongs to the cleared path
 		public void Stop() => isStopped = true;
 		public void Resume() => isStopped = false;
 		public void Move(Vector3 offset) => transform.position += offset;
@@ -189,6 +197,7 @@ namespace UnityEngine {
 		public void CompleteOffMeshLink() { }
 		public bool FindClosestEdge(out NavMeshHit hit) { hit = new NavMeshHit { position = transform.position, hit = true }; return true; }
 		void ITick.Tick(float dt) {
+			if (!enabled) { isStopped = false; _dest = null; } // a disabled agent leaves the navigation: no path, no stop
 			if (!enabled || !updatePosition) return;
 			var v = desiredVelocity;
 			if (v == Vector3.zero) return;
