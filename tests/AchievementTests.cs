@@ -18,6 +18,17 @@ public class AchievementTests {
 		return all.FirstOrDefault(a => a.id == id)?.percentCompleted ?? 0;
 	}
 
+	[Fact]
+	public void ARunWithACandyAndAJumpIsListedFromOptions() {
+		MapTests.ToMap(() => Database.Data.Candy = 1);
+		Social.Active = new LocalSocial();
+		Achievements.Init();
+		Play.Do("click Garden_001", "click LevelWindow/Root/Play", "wait 3", "click Left/Candy", "wait 8", "click Left/Jump", "wait 1",
+			"hold W 1", "hold D 1", "wait 3", "click EndLevel/Root/Menu", "wait 3", "click Options", "click GoogleGames");
+		Assert.Equal(new[] { "[Achievements]", $"  {GoogleData.achievement_a_sweet_tooth} 1%", $"  {GoogleData.achievement_hophop} 1%",
+			$"  {GoogleData.achievement_through_the_gardens} 10%" }, Play.Log.SkipWhile(l => l != "[Achievements]"));
+	}
+
 	[Theory]
 	[InlineData("candy", GoogleData.achievement_a_sweet_tooth, 2)]
 	[InlineData("guide", GoogleData.achievement_guiding_thread, 1)]

@@ -17,7 +17,7 @@ public class DailyTests : IDisposable {
 	static void Now(DateTime t, float start = 0f) {
 		var f = BindingFlags.NonPublic | BindingFlags.Static;
 		typeof(TrueTime).GetField("_inetTime", f).SetValue(null, t);
-		typeof(TrueTime).GetField("_startTime", f).SetValue(null, start == 0f ? UnityEngine.Time.time : start);
+		typeof(TrueTime).GetField("_startTime", f).SetValue(null, start == 0f ? Time.time : start);
 		TrueTime.SyncInProgress = start == -1f;
 	}
 
