@@ -1,11 +1,13 @@
-// The bonus parts of the maze scenes: on every normal maze a trophy piece (every second level), a portal pair in the
-// region's colour, a puddle (quicksand with its sandworm in the desert) with its step sound, and a door guarded by the
-// block puzzle; the squirrel levels' spawners with their waypoints and counter; the Cthulhu level's win and fail zones.
+// The bonus parts of the maze scenes. On every normal maze (x right, z up; the walk-in spot is (0,0,1)): a trophy piece
+// at (-3,0,1) on even levels, a puddle at (3,0,1) (quicksand with its sandworm in the desert) with its step sound, a portal
+// pair in the region's colour at (0,0,-2) and (-6,0,-2), a door guarded by the block puzzle with its lock at (-2,0,4).
+// Keys from the walk-in spot: hold A 1 the piece, hold D 1 the puddle, hold S 1 the portal, hold W 1 then hold A 1 the lock.
+// The squirrel levels: one spawner per catch, its waypoints the walk-in spot and four points 3 around it, and the counter.
+// The Cthulhu level: its camera, the win zone at (0,0,4.5) (hold W 1) and astray zones at (-3,0,1) and (3,0,1), the notice.
 using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 namespace Player {
