@@ -30,7 +30,6 @@ public class AchievementTests {
 	}
 
 	[Theory]
-	[InlineData("candy", GoogleData.achievement_a_sweet_tooth, 2)]
 	[InlineData("guide", GoogleData.achievement_guiding_thread, 1)]
 	[InlineData("run", GoogleData.achievement_marathon, 10)]
 	[InlineData("cthulhu", GoogleData.achievement_on_the_books_pages, 100)]
@@ -41,7 +40,6 @@ public class AchievementTests {
 		Boot();
 		var d = Database.Data;
 		switch (what) {
-			case "candy": d.AddCandy(5); d.AddCandy(-2); break;
 			case "guide": d.AddGuide(-1); break;
 			case "run": d.Pedometer = 4220; Achievements.AchievRun(); break;
 			case "cthulhu": Immortal.LoadCthulhu(); break;

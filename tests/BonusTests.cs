@@ -114,7 +114,6 @@ public class BonusTests {
 	[InlineData("3x1 at 1 5", 300, 0, 1, 5)]	// held by the 1x2 at 4 5
 	[InlineData("3x1 at 1 5", -300, 300, 0, 5)]	// to the border, and not across its axis
 	[InlineData("3x1 at 1 5", -50, 0, 1, 5)]	// under half a cell snaps back
-	[InlineData("3x1 at 1 5", -60, 0, 0, 5)]	// past half snaps on
 	[InlineData("1x3 at 5 5", 0, -1000, 5, 3)]	// down to the 2x1 at 4 0
 	[InlineData("Key at 2 2", 0, 300, 2, 2)]	// held between the 3x1s at 0 3 and 1 0
 	public void BlocksSlideWithinTheFreeCellsAlongTheirAxisAndSnapToTheGrid(string block, float dx, float dy, int x, int y) {

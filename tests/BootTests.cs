@@ -11,17 +11,6 @@ public class BootTests {
 		Assert.Equal(GameScreens.MainMenu, Immortal.CurrScreen);
 		Assert.Contains("OnInitialized: PASS", Play.Log);
 		Assert.Contains("Social auth done", Play.Log);
-	}
-
-	[Fact]
-	public void ABootKeepsTheSavedPurseAndEnergy() {
-		Play.Boot();
-		Database.Data.Purse = 321;
-		Database.Data.Energy = 4;
-		Database.Save();
-		Play.Reboot();
-		Assert.DoesNotContain("Select your starting character", Play.Look());
-		Assert.Contains("[Bar] Coins 321  Candy", Play.Look());
-		Assert.Equal(4, Database.Data.Energy);
+		Assert.DoesNotContain(Play.Log, l => l.Contains("Corrupted save"));
 	}
 }

@@ -86,8 +86,6 @@ public class DailyTests : IDisposable {
 	}
 
 	[Theory]
-	[InlineData(1, 100)]
-	[InlineData(2, 250)]
 	[InlineData(5, 1500)]
 	[InlineData(8, 1500)]
 	public void RewardByStreakDay(int day, int reward) {

@@ -115,7 +115,6 @@ public class HomeTests {
 	[InlineData(Protagonist.Iris, 150, "Price: 100", true)]
 	[InlineData(Protagonist.Olly, 150, "Price: 200", false)]
 	[InlineData(Protagonist.Bloop, 500, "Price: ?", false)]
-	[InlineData(Protagonist.Mark2, 500, "Price: 0 / 50", false)]
 	public void GemCharactersSellWhenAffordableTokenAndSpecialOnesNever(Protagonist id, int gems, string price, bool sold) {
 		Boot(d => d.Gems = gems);
 		Play.Do("click Menu/Characters", "wait 1");

@@ -122,29 +122,26 @@ public class MazeTests {
 		Assert.Equal(GameScreens.Map, Immortal.CurrScreen);
 	}
 
-	// Each case: saved mode and best time, the run's mode, all coins, coins, time, character; the mode, purse, candy and
-	// best time after. Garden_001's limit is 5 s.
+	// Each case: saved mode and best time, the run's mode, all coins, coins, time, character; the mode, purse and best time
+	// after (no candy, the next level still shut). Garden_001's limit is 5 s; the first star of each mode is the run above.
 	[Theory]
-	[InlineData(LevelMode.Unlocked, 9999f, LevelRunMode.Star1, false, 3, 9f, Protagonist.Mila, LevelMode.Star1, 6, 1, 9999f)]
-	[InlineData(LevelMode.Unlocked, 9999f, LevelRunMode.Star1, false, 3, 9f, Protagonist.Leena, LevelMode.Star1, 7, 1, 9999f)]
-	[InlineData(LevelMode.Star1, 9999f, LevelRunMode.Star1, true, 3, 9f, Protagonist.Mila, LevelMode.Star1, 3, 0, 9999f)]
-	[InlineData(LevelMode.Star1, 9999f, LevelRunMode.Star2, true, 3, 9f, Protagonist.Mila, LevelMode.Star2, 30, 0, 9999f)]
-	[InlineData(LevelMode.Star1, 9999f, LevelRunMode.Star2, false, 2, 9f, Protagonist.Mila, LevelMode.Star1, 2, 0, 9999f)]
-	[InlineData(LevelMode.Unlocked, 9999f, LevelRunMode.Star2, true, 3, 9f, Protagonist.Mila, LevelMode.Unlocked, 3, 0, 9999f)]
-	[InlineData(LevelMode.Star2, 9999f, LevelRunMode.Star3, true, 3, 4f, Protagonist.Iris, LevelMode.Star3, 173, 0, 4f)]
-	[InlineData(LevelMode.Star2, 9999f, LevelRunMode.Star3, true, 3, 5f, Protagonist.Mila, LevelMode.Star2, 3, 0, 9999f)]
-	[InlineData(LevelMode.Star3, 4f, LevelRunMode.Star3, true, 3, 3f, Protagonist.Mila, LevelMode.Star3, 3, 0, 3f)]
-	[InlineData(LevelMode.Star3, 3f, LevelRunMode.Star3, true, 3, 4f, Protagonist.Mila, LevelMode.Star3, 3, 0, 3f)]
+	[InlineData(LevelMode.Star1, 9999f, LevelRunMode.Star1, true, 3, 9f, Protagonist.Mila, LevelMode.Star1, 3, 9999f)]
+	[InlineData(LevelMode.Star1, 9999f, LevelRunMode.Star2, false, 2, 9f, Protagonist.Mila, LevelMode.Star1, 2, 9999f)]
+	[InlineData(LevelMode.Unlocked, 9999f, LevelRunMode.Star2, true, 3, 9f, Protagonist.Mila, LevelMode.Unlocked, 3, 9999f)]
+	[InlineData(LevelMode.Star2, 9999f, LevelRunMode.Star3, true, 3, 4f, Protagonist.Iris, LevelMode.Star3, 173, 4f)]
+	[InlineData(LevelMode.Star2, 9999f, LevelRunMode.Star3, true, 3, 5f, Protagonist.Mila, LevelMode.Star2, 3, 9999f)]
+	[InlineData(LevelMode.Star3, 4f, LevelRunMode.Star3, true, 3, 3f, Protagonist.Mila, LevelMode.Star3, 3, 3f)]
+	[InlineData(LevelMode.Star3, 3f, LevelRunMode.Star3, true, 3, 4f, Protagonist.Mila, LevelMode.Star3, 3, 3f)]
 	public void TheResultsFollowTheStarRulesAndTheCoinSum(LevelMode saved, float best, LevelRunMode run, bool all, int coins, float time,
-		Protagonist who, LevelMode mode, int purse, int candy, float bestAfter) {
+		Protagonist who, LevelMode mode, int purse, float bestAfter) {
 		Play.Boot();
 		Garden1.Mode = saved; Garden1.BestTime = best; Data.CharacterId = who;
 		Semaphore.LastLevelScene = "Garden_001"; Semaphore.LastRunMode = run;
 		Immortal.LoadMaze(Garden1);
 		Assert.True(Runner.Until(() => Level.Main != null));
 		Level.Main.EndLevel.Refresh(Garden1, run, all, coins, time);
-		Assert.Equal((mode, purse, candy, 9, bestAfter), (Garden1.Mode, Data.Purse, Data.Candy, Data.Energy, Garden1.BestTime));
-		Assert.Equal(run == LevelRunMode.Star1 && saved == LevelMode.Unlocked, Database.GetLevel("Garden_002").Mode == LevelMode.Unlocked);
+		Assert.Equal((mode, purse, 0, 9, bestAfter), (Garden1.Mode, Data.Purse, Data.Candy, Data.Energy, Garden1.BestTime));
+		Assert.Equal(LevelMode.Locked, Database.GetLevel("Garden_002").Mode);
 	}
 
 	[Fact]

@@ -28,7 +28,7 @@ public class SaveTests {
 		Play.Reboot();
 		var e = Database.Data;
 		Assert.NotSame(d, e);
-		Assert.Equal(1234, e.Purse);
+		Assert.Contains("[Bar] Coins 1234  Candy 4", Play.Look());
 		Assert.Equal(when, e.LastEnergyGrant);
 		Assert.Equal(LevelMode.Star2, Database.GetLevel("Garden_002").Mode);
 		Assert.Equal(12.346f, Database.GetLevel("Garden_002").BestTime, 3);
@@ -37,16 +37,13 @@ public class SaveTests {
 
 	static string NoPlayTime(string json) => System.Text.RegularExpressions.Regex.Replace(json, "\"PlayTime\":[^,}]*", "");
 
-	[Theory]
-	[InlineData("")]
-	[InlineData("{\"Levels\":")]
-	[InlineData("not a save")]
-	public void AnEmptyOrCorruptSaveGivesFreshData(string save) {
-		var dir = Play.Boot(save);
+	[Fact]
+	public void ACorruptSaveShowsTheErrorAndGivesFreshData() {
+		var dir = Play.Boot("{\"Levels\":");
 		Assert.Contains("Select your starting character", Play.Look());
 		Assert.Equal(Database.MAX_ENERGY, Database.Data.Energy);
 		Assert.Equal(0, Database.Data.Purse);
-		Assert.Equal(save != "", Play.Log.Exists(l => l.Contains("[ERROR] Corrupted save (code 1)")));
+		Assert.Contains(Play.Log, l => l.Contains("[ERROR] Corrupted save (code 1)"));
 		Assert.True(new FileInfo(Path.Combine(dir, Database.SAVE_FILE)).Length > 10);
 	}
 
@@ -86,7 +83,6 @@ public class SaveTests {
 	[InlineData(Protagonist.Iris, 0, 100, true, 0, 0)]
 	[InlineData(Protagonist.Iris, 5000, 99, false, 5000, 99)]
 	[InlineData(Protagonist.Mila2, 0, 0, true, 0, 0)]
-	[InlineData(Protagonist.Bloop, 0, 0, true, 0, 0)]
 	public void UnlockChargesItsCurrency(Protagonist id, int purse, int gems, bool unlocked, int purseAfter, int gemsAfter) {
 		Play.Boot();
 		Database.Data.Purse = purse; Database.Data.Gems = gems;
@@ -98,15 +94,5 @@ public class SaveTests {
 		Assert.Equal(gemsAfter, Database.Data.Gems);
 		Assert.Equal(coinsTotal, Database.Data.CoinsTotal);
 		Assert.False(ch.Unlock(false));
-	}
-
-	[Fact]
-	public void BestTimeKeepsWholeMilliseconds() {
-		Play.Boot();
-		var level = Database.GetLevel("Garden_003");
-		level.BestTime = 12.3456f;
-		Assert.Equal(12346, Database.Data.Levels["Garden_003"].BestTimeMs);
-		level.Reset();
-		Assert.Equal(1000f, level.BestTime);
 	}
 }

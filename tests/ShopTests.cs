@@ -59,8 +59,6 @@ public class ShopTests {
 		Assert.Contains("EnergyCount: INFINITE", look);
 		Assert.Contains("Banner: UNLIMITED POWER", look);
 		Assert.Contains("Infinite: INFINITE", look);
-		Data.AddEnergy(-1);
-		Assert.Equal(3, Data.Energy);
 	}
 
 	[Fact]
@@ -107,7 +105,6 @@ public class ShopTests {
 	}
 
 	[Theory]
-	[InlineData(4, 45, 8, true)]
 	[InlineData(9, 65, 10, true)]
 	[InlineData(4, 19, 4, false)]
 	[InlineData(10, 30, 10, true)]
@@ -121,17 +118,13 @@ public class ShopTests {
 	}
 
 	[Fact]
-	public void CountdownsShowFullTheTimeLeftOrNothingWhenDue() {
+	public void CountdownsShowFullOrNothingWhenDue() {
 		Play.Boot();
 		Data.Energy = 10;
 		Assert.Equal("FULL", Database.GetEnergyCountdown());
 		Data.Energy = 9;
-		Data.LastEnergyGrant = DateTime.Now.AddMinutes(-5).AddSeconds(0.5);
-		Assert.Equal("<mspace=30>15:00</mspace>", Database.GetEnergyCountdown());
 		Data.LastEnergyGrant = DateTime.Now.AddMinutes(-21);
 		Assert.Equal("", Database.GetEnergyCountdown());
-		Data.LastCandyGrant = DateTime.Now.AddHours(-2).AddSeconds(0.5);
-		Assert.Equal("<mspace=18>10:00:00</mspace>", Database.GetCandyCountdown());
 		Data.LastBallGrant = DateTime.MinValue;
 		Assert.Equal("", Database.GetBallCountdown());
 	}

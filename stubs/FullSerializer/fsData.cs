@@ -12,6 +12,5 @@ namespace FullSerializer {
 		}
 
 		public Dictionary<string, fsData> AsDictionary => Value as Dictionary<string, fsData>;
-		public List<fsData> AsList => Value as List<fsData>;
 	}
 }

@@ -7,7 +7,6 @@ namespace FullSerializer {
 		string _error;
 
 		public bool Failed => _error != null;
-		public bool Succeeded => _error == null;
 
 		public static fsResult Fail(string message) {
 			return new fsResult { _error = message };

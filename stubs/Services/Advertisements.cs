@@ -9,7 +9,7 @@ namespace UnityEngine.Advertisements {
 	}
 
 	public static class Advertisement {
-		public enum DebugLevel { NONE, DEBUG }
+		public enum DebugLevel { DEBUG }
 
 		public static DebugLevel debugLevel { get; set; }
 

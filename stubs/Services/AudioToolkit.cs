@@ -63,8 +63,6 @@ public class AudioObject {
 
 	public AudioObject(string audioID) { this.audioID = audioID; }
 
-	public bool IsPlaying() { return _playing; }
-
 	public void Stop(float fadeOut = 0f) { _playing = false; }
 
 	// Like a pooled object: false once stopped.

@@ -39,7 +39,7 @@ namespace GooglePlayGames.BasicApi {
 		}
 	}
 
-	public enum ResponseStatus { Success }
+	public enum ResponseStatus { }
 }
 
 namespace GooglePlayGames.BasicApi.Events {

@@ -8,9 +8,9 @@ using UnityEngine.Purchasing.Security;
 
 namespace UnityEngine.Purchasing {
 	public enum ProductType { Consumable, NonConsumable }
-	public enum PurchaseProcessingResult { Complete, Pending }
+	public enum PurchaseProcessingResult { Complete }
 	public enum PurchaseFailureReason { PaymentDeclined }
-	public enum InitializationFailureReason { PurchasingUnavailable }
+	public enum InitializationFailureReason { }
 
 	public static class AppleAppStore { public const string Name = "AppleAppStore"; }
 	public static class GooglePlay { public const string Name = "GooglePlay"; }
@@ -31,7 +31,7 @@ namespace UnityEngine.Purchasing {
 
 		public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs) {
 			string specific;
-			Products.Add(new Product(new ProductDefinition(id, storeIDs.TryGetValue(GooglePlay.Name, out specific) ? specific : id, type)));
+			Products.Add(new Product(new ProductDefinition(id, storeIDs.TryGetValue(GooglePlay.Name, out specific) ? specific : id)));
 			return this;
 		}
 	}
@@ -39,12 +39,10 @@ namespace UnityEngine.Purchasing {
 	public class ProductDefinition {
 		public string id { get; private set; }
 		public string storeSpecificId { get; private set; }
-		public ProductType type { get; private set; }
 
-		public ProductDefinition(string id, string storeSpecificId, ProductType type) {
+		public ProductDefinition(string id, string storeSpecificId) {
 			this.id = id;
 			this.storeSpecificId = storeSpecificId;
-			this.type = type;
 		}
 	}
 
@@ -99,7 +97,6 @@ namespace UnityEngine.Purchasing {
 
 	public interface IStoreListener {
 		void OnInitialized(IStoreController controller, IExtensionProvider extensions);
-		void OnInitializeFailed(InitializationFailureReason error);
 		PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
 		void OnPurchaseFailed(Product product, PurchaseFailureReason reason);
 	}

@@ -60,7 +60,6 @@ namespace UnityEngine.UI {
 		private float _value;
 
 		public float value {
-			get => _value;
 			set {
 				value = Mathf.Clamp(value, minValue, maxValue);
 				if (_value == value) return;

@@ -17,8 +17,8 @@ namespace UnityEngine.EventSystems {
 	}
 
 	public class PointerEventData : BaseEventData {
-		public enum InputButton { Left, Right, Middle }
-		public Vector2 position, delta, pressPosition;
+		public enum InputButton { Left }
+		public Vector2 position, delta;
 		public InputButton button;
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 		public bool IsPointerMoving() { return delta.sqrMagnitude > 0f; }

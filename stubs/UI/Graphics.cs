@@ -5,13 +5,13 @@ namespace UnityEngine.UI {
 	public class Graphic : UIBehaviour {
 		public Color color = Color.white;
 		private Material _material;
-		public Material material { get => _material ?? (_material = new Material(Shader.Find("UI/Default"))); set => _material = value; }
+		public Material material => _material ?? (_material = new Material(Shader.Find("UI/Default")));
 		public RectTransform rectTransform => (RectTransform)transform;
 	}
 
 	public class Image : Graphic {
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-		public enum Origin360 { Bottom, Right, Top, Left }
+		public enum FillMethod { Vertical, Radial360 }
+		public enum Origin360 { Top = 2 }
 		public Sprite sprite;
 		public float fillAmount = 1f;
 		public bool fillClockwise = true;

@@ -26,7 +26,7 @@ namespace UnityEngine.EventSystems {
 
 		private static PointerEventData Data(GameObject go) {
 			var p = (Vector2)go.transform.position;
-			return new PointerEventData(null) { position = p, pressPosition = p };
+			return new PointerEventData(null) { position = p };
 		}
 
 		// held runs while the pointer is down (the player's frames), so a press or a drag lasts as long as a finger's.

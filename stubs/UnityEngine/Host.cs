@@ -1,5 +1,5 @@
 // Stand-in for the engine's player loop: keeps the live objects, calls MonoBehaviour messages by name (private ones too),
-// runs coroutines, invokes, plain physics and triggers, end-of-frame destruction and scene loads. The start (player/)
+// runs coroutines, plain physics and triggers, end-of-frame destruction and scene loads. The start (player/)
 // registers SceneBuilder to build each scene's objects in code and calls Step once a frame.
 using System;
 using System.Collections;
@@ -138,7 +138,6 @@ namespace UnityEngine {
 				c._frame = Time.frameCount;
 				c._ready = y switch {
 					WaitForSeconds w => Wait(Time.time + w._seconds, () => Time.time),
-					WaitForSecondsRealtime w => Wait(Time.unscaledTime + w._seconds, () => Time.unscaledTime),
 					Coroutine other => () => other._done,
 					AsyncOperation op => () => op.isDone,
 					CustomYieldInstruction ci => () => !ci.keepWaiting,
@@ -193,7 +192,7 @@ namespace UnityEngine {
 			return _pendingLoad = new AsyncOperation();
 		}
 
-		/// <summary>One frame: time, Start, FixedUpdate and physics, Update, invokes, coroutines, LateUpdate, end of frame, destruction, scene load.</summary>
+		/// <summary>One frame: time, Start, FixedUpdate and physics, Update, coroutines, LateUpdate, end of frame, destruction, scene load.</summary>
 		public static void Step(float dt) {
 			Time.Advance(dt);
 			foreach (var m in _behaviours.ToList())
@@ -202,14 +201,6 @@ namespace UnityEngine {
 			Physics.Step(Time.deltaTime, Live().Where(g => g.activeInHierarchy).SelectMany(g => g._components).ToList());
 			foreach (var t in Live().Where(g => g.activeInHierarchy).SelectMany(g => g._components).OfType<ITick>().ToList()) t.Tick(Time.deltaTime);
 			Each("Update");
-			foreach (var m in _behaviours.ToList()) {
-				if (!m.isActiveAndEnabled || m._invokes.Count == 0) continue;
-				foreach (var i in m._invokes.Where(i => i.at <= Time.time).ToList()) {
-					m._invokes.Remove(i);
-					if (i.repeat >= 0) m._invokes.Add((i.name, i.at + Math.Max(i.repeat, 1e-3f), i.repeat));
-					Call(m, i.name);
-				}
-			}
 			RunRoutines(false);
 			Each("LateUpdate");
 			_endOfFrame = true;
@@ -231,11 +222,6 @@ namespace UnityEngine {
 		static void Each(string message) {
 			foreach (var m in _behaviours.ToList())
 				if (m._started && m.isActiveAndEnabled && !m._destroyed) Call(m, message);
-		}
-
-		/// <summary>Sends a message to every live active behaviour, as the engine does for OnApplicationFocus and the like.</summary>
-		public static void Broadcast(string message, object arg = null) {
-			foreach (var m in _behaviours.ToList()) if (m._awoken && m.isActiveAndEnabled) Call(m, message, arg);
 		}
 
 		/// <summary>Removes every object and routine: a fresh engine for the next boot.</summary>
@@ -326,7 +312,6 @@ namespace UnityEngine {
 	public sealed class Coroutine : YieldInstruction {
 		internal MonoBehaviour _owner;
 		internal IEnumerator _root;
-		internal string _method;
 		internal readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
 		internal Func<bool> _ready;
 		internal int _frame;
@@ -335,26 +320,16 @@ namespace UnityEngine {
 	}
 	public sealed class WaitForSeconds : YieldInstruction { internal float _seconds; public WaitForSeconds(float seconds) { _seconds = seconds; } }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-	public class WaitForSecondsRealtime : CustomYieldInstruction {
-		internal float _seconds;
-		public WaitForSecondsRealtime(float time) { _seconds = time; }
-		public override bool keepWaiting => false;
-	}
 	public abstract class CustomYieldInstruction : IEnumerator {
 		public abstract bool keepWaiting { get; }
 		public object Current => null;
 		public bool MoveNext() => keepWaiting;
 		public void Reset() { }
 	}
-	public sealed class WaitUntil : CustomYieldInstruction { readonly Func<bool> _p; public WaitUntil(Func<bool> p) { _p = p; } public override bool keepWaiting => !_p(); }
-	public sealed class WaitWhile : CustomYieldInstruction { readonly Func<bool> _p; public WaitWhile(Func<bool> p) { _p = p; } public override bool keepWaiting => _p(); }
 
 	public class AsyncOperation : YieldInstruction {
 		public bool isDone { get; private set; }
 		public float progress { get; private set; }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 		internal void Done() { isDone = true; progress = 1f; }
 	}
 
@@ -364,17 +339,12 @@ namespace UnityEngine {
 		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup => unscaledTime;
-		public static float timeSinceLevelLoad => time;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedTime => time;
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
-		public static float smoothDeltaTime => deltaTime;
 		internal static void Advance(float dt) {
 			frameCount++;
 			unscaledDeltaTime = dt; unscaledTime += dt;
 			deltaTime = dt * timeScale; time += deltaTime;
-			fixedDeltaTime = deltaTime;
 		}
 		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0; frameCount = 0; timeScale = 1f; }
 	}

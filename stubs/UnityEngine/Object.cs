@@ -6,9 +6,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine {
-	public enum HideFlags { None = 0, HideAndDontSave = 61, DontSave = 52 }
-	public enum Space { World, Self }
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+	public enum HideFlags { DontSave = 52 }
+	public enum Space { Self }
 
 	public class Object {
 		static int _nextId;
@@ -31,7 +30,6 @@ namespace UnityEngine {
 
 		public static void Destroy(Object o) => Destroy(o, 0f);
 		public static void Destroy(Object o, float t) { if (o) Host.Destroy(o, t); }
-		public static void DestroyImmediate(Object o) { if (o) Host.DestroyNow(o); }
 		public static void DestroyObject(Object o) => Destroy(o);
 		public static void DestroyObject(Object o, float t) => Destroy(o, t);
 		public static void DontDestroyOnLoad(Object o) {
@@ -40,7 +38,6 @@ namespace UnityEngine {
 		}
 		public static T Instantiate<T>(T original) where T : Object => (T)Host.Clone(original, null);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Host.Clone(original, parent);
-		public static T Instantiate<T>(T original, Transform parent, bool worldStays) where T : Object => (T)Host.Clone(original, parent);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Instantiate(original, position, rotation, null);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object {
 			var c = (T)Host.Clone(original, parent, true);
@@ -49,12 +46,9 @@ namespace UnityEngine {
 			Host.Activate(t.gameObject);
 			return c;
 		}
-		public static Object Instantiate(Object original) => Host.Clone(original, null);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Instantiate<Object>(original, position, rotation);
 		public static T FindObjectOfType<T>() where T : class => Host.Find(typeof(T)).FirstOrDefault() as T;
-		public static Object FindObjectOfType(Type t) => Host.Find(t).FirstOrDefault() as Object;
 		public static T[] FindObjectsOfType<T>() where T : class => Host.Find(typeof(T)).Cast<T>().ToArray();
-		public static Object[] FindObjectsOfType(Type t) => Host.Find(t).Cast<Object>().ToArray();
 	}
 
 	public sealed class GameObject : Object {
@@ -72,11 +66,9 @@ namespace UnityEngine {
 		}
 
 		public Transform transform => (Transform)_components[0];
-		public GameObject gameObject => this;
 		public bool activeSelf => _active;
-		public bool active { get => activeInHierarchy; set => SetActive(value); }
+		public bool active { set => SetActive(value); }
 		public bool activeInHierarchy => !_destroyed && _active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-		public bool isStatic { get; set; }
 		public void SetActive(bool value) {
 			if (_active == value) return;
 			var was = activeInHierarchy;
@@ -84,7 +76,6 @@ namespace UnityEngine {
 			if (was != activeInHierarchy) Host.ActiveChanged(this, !was);
 		}
 		public bool CompareTag(string t) => tag == t;
-		public SceneManagement.Scene scene => new SceneManagement.Scene { name = Host.SceneName };
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 		public Component AddComponent(Type t) {
@@ -100,13 +91,9 @@ namespace UnityEngine {
 
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(Type t) => _components.FirstOrDefault(c => t.IsInstanceOfType(c) && c);
-		public Component GetComponent(string type) => _components.FirstOrDefault(c => c.GetType().Name == type);
 		public T[] GetComponents<T>() => _components.Where(c => c is T).Cast<T>().ToArray();
-		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-		public Component GetComponentInChildren(Type t) => (Component)GetComponentsInChildren(t, false).FirstOrDefault();
+		public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); result.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-		public void GetComponentsInChildren<T>(List<T> result) => GetComponentsInChildren(false, result);
 		internal IEnumerable<object> GetComponentsInChildren(Type t, bool includeInactive) {
 			if (!includeInactive && !activeInHierarchy) yield break;
 			foreach (var c in _components.ToList()) if (t.IsInstanceOfType(c) && c) yield return c;
@@ -120,26 +107,7 @@ namespace UnityEngine {
 			}
 			return default;
 		}
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) {
-			var r = new List<T>();
-			for (var p = transform; p != null; p = p.parent) r.AddRange(p.gameObject.GetComponents<T>());
-			return r.ToArray();
-		}
 
-		public void SendMessage(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) {
-			foreach (var c in _components.OfType<MonoBehaviour>().ToList()) Host.Call(c, method, value);
-		}
-		public void SendMessage(string method, SendMessageOptions o) => SendMessage(method, null, o);
-		public void BroadcastMessage(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) {
-			foreach (MonoBehaviour c in GetComponentsInChildren(typeof(MonoBehaviour), false).ToList()) Host.Call(c, method, value);
-		}
-
-		public static GameObject Find(string name) {
-			if (name.Contains('/')) return Host.Roots().Select(r => r.transform).Select(t => t.name == name.Split('/')[0] ? t.Find(name.Substring(name.IndexOf('/') + 1)) : null).FirstOrDefault(t => t)?.gameObject;
-			return Host.Live().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
 		public static GameObject[] FindGameObjectsWithTag(string tag) => Host.Live().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 		public static GameObject CreatePrimitive(PrimitiveType type) {
 			var go = new GameObject(type.ToString());
@@ -149,27 +117,19 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+	public enum PrimitiveType { Sphere, Cube }
 
 	public class Component : Object {
 		internal GameObject _go;
 		public GameObject gameObject => _go;
 		public Transform transform => _go.transform;
-		public string tag { get => _go.tag; set => _go.tag = value; }
 		internal override string GetName() => _go != null ? _go.name : "";
 		internal override void SetName(string v) => _go.name = v;
 		public bool CompareTag(string t) => _go.CompareTag(t);
 		public T GetComponent<T>() => _go.GetComponent<T>();
-		public Component GetComponent(Type t) => _go.GetComponent(t);
-		public Component GetComponent(string t) => _go.GetComponent(t);
-		public T[] GetComponents<T>() => _go.GetComponents<T>();
-		public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
+		public T GetComponentInChildren<T>() => _go.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) => _go.GetComponentsInChildren(includeInactive, result);
 		public T GetComponentInParent<T>() => _go.GetComponentInParent<T>();
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => _go.GetComponentsInParent<T>(includeInactive);
-		public void SendMessage(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => _go.SendMessage(method, value, o);
-		public void BroadcastMessage(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => _go.BroadcastMessage(method, value, o);
 	}
 
 	public class Behaviour : Component {
@@ -188,22 +148,11 @@ namespace UnityEngine {
 	public class MonoBehaviour : Behaviour {
 		internal bool _awoken, _started;
 		internal readonly List<Coroutine> _routines = new List<Coroutine>();
-		internal readonly List<(string name, float at, float repeat)> _invokes = new List<(string, float, float)>();
-		public bool useGUILayout { get; set; }
 
 		public Coroutine StartCoroutine(IEnumerator routine) => Host.StartRoutine(this, routine);
-		public Coroutine StartCoroutine(string method) { var c = StartCoroutine((IEnumerator)Host.Call(this, method)); c._method = method; return c; }
 		public void StopCoroutine(Coroutine c) { if (c != null) c.Stop(); }
 		public void StopCoroutine(IEnumerator routine) { foreach (var c in _routines.Where(c => c._root == routine).ToList()) c.Stop(); }
-		public void StopCoroutine(string method) { foreach (var c in _routines.Where(c => c._method == method).ToList()) c.Stop(); }
 		public void StopAllCoroutines() { foreach (var c in _routines.ToList()) c.Stop(); }
-		public void Invoke(string method, float time) => _invokes.Add((method, Time.time + time, -1));
-		public void InvokeRepeating(string method, float time, float repeat) => _invokes.Add((method, Time.time + time, repeat));
-		public void CancelInvoke() => _invokes.Clear();
-		public void CancelInvoke(string method) => _invokes.RemoveAll(i => i.name == method);
-		public bool IsInvoking(string method) => _invokes.Any(i => i.name == method);
-		public bool IsInvoking() => _invokes.Count > 0;
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	public class Transform : Component, IEnumerable {
@@ -212,9 +161,8 @@ namespace UnityEngine {
 		public Vector3 localPosition = Vector3.zero;
 		public Quaternion localRotation = Quaternion.identity;
 		public Vector3 localScale = Vector3.one;
-		public bool hasChanged { get; set; }
 
-		public Transform parent { get => _parent; set => SetParent(value); }
+		public Transform parent => _parent;
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays) {
 			var pos = position; var rot = rotation;
@@ -233,17 +181,6 @@ namespace UnityEngine {
 		public void SetSiblingIndex(int i) { if (_parent == null) return; _parent._children.Remove(this); _parent._children.Insert(Mathf.Clamp(i, 0, _parent._children.Count), this); }
 		public void SetAsFirstSibling() => SetSiblingIndex(0);
 		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
-		public void DetachChildren() { foreach (var c in _children.ToList()) c.SetParent(null); }
-		public Transform Find(string path) {
-			var t = this;
-			foreach (var part in path.Split('/')) {
-				t = t._children.FirstOrDefault(c => c.name == part && c);
-				if (t == null) return null;
-			}
-			return t;
-		}
-		public Transform FindChild(string path) => Find(path);
 
 		public Vector3 position {
 			get => _parent == null ? localPosition : _parent.TransformPoint(localPosition);
@@ -253,12 +190,7 @@ namespace UnityEngine {
 			get => _parent == null ? localRotation : _parent.rotation * localRotation;
 			set => localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
 		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
-		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-		public Vector3 right => rotation * Vector3.right;
-		public Vector3 up => rotation * Vector3.up;
 		public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(position, rotation, lossyScale);
 
 		public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
@@ -267,43 +199,21 @@ namespace UnityEngine {
 			return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
 		}
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 		public Vector3 TransformVector(Vector3 v) => rotation * Vector3.Scale(lossyScale, v);
-		public void Translate(Vector3 d) => Translate(d, Space.Self);
 		public void Translate(Vector3 d, Space s) => position += s == Space.Self ? TransformDirection(d) : d;
-		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
-		public void Rotate(Vector3 e, Space s = Space.Self) {
-			var q = Quaternion.Euler(e);
-			if (s == Space.Self) localRotation = localRotation * q; else rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
 		public void Rotate(Vector3 axis, float angle, Space s = Space.Self) {
 			var q = Quaternion.AngleAxis(angle, axis);
 			if (s == Space.Self) localRotation = localRotation * q; else rotation = q * rotation;
 		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle) {
-			var q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
 		public void LookAt(Transform t) => LookAt(t.position);
 		public void LookAt(Vector3 p) => rotation = Quaternion.LookRotation(p - position);
-		public void LookAt(Vector3 p, Vector3 up) => LookAt(p);
 	}
 
 	public class RectTransform : Transform {
 		public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
 		public Vector2 sizeDelta = new Vector2(100, 100);
-		public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
-		public Vector2 offsetMin, offsetMax;
-		public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
+		public Vector2 pivot = new Vector2(0.5f, 0.5f);
+		public Vector2 offsetMax;
 		public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
-		public void SetSizeWithCurrentAnchors(Axis axis, float size) { if (axis == Axis.Horizontal) sizeDelta.x = size; else sizeDelta.y = size; }
-		public void GetWorldCorners(Vector3[] corners) {
-			var r = rect;
-			corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin)); corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-			corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax)); corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-		}
-		public enum Axis { Horizontal, Vertical }
 	}
 }

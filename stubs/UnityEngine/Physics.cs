@@ -7,9 +7,7 @@ using System.Linq;
 
 namespace UnityEngine {
 	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-	public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
-	public enum RigidbodyConstraints { None = 0, FreezeRotation = 112, FreezeAll = 126 }
-	public enum CollisionDetectionMode { Discrete, Continuous }
+	public enum RigidbodyConstraints { FreezeRotation = 112 }
 
 	public class Collider : Component {
 		public bool enabled = true;
@@ -19,10 +17,8 @@ namespace UnityEngine {
 		public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 		public virtual Bounds bounds => new Bounds(transform.TransformPoint(center), Abs(Vector3.Scale(transform.lossyScale, size)));
 		protected static Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
-		public Vector3 ClosestPoint(Vector3 p) { var b = bounds; return Vector3.Max(b.min, Vector3.Min(b.max, p)); }
 	}
 	public class BoxCollider : Collider { }
-	public class MeshCollider : Collider { }
 	public class SphereCollider : Collider {
 		public float radius = 0.5f;
 		public override Bounds bounds => new Bounds(transform.TransformPoint(center), Abs(transform.lossyScale) * radius * 2);
@@ -34,20 +30,16 @@ namespace UnityEngine {
 
 	public class Rigidbody : Component {
 		public Vector3 velocity, angularVelocity;
-		public bool isKinematic, useGravity = true, detectCollisions = true;
-		public float mass = 1f, drag, angularDrag = 0.05f, maxAngularVelocity = 7f;
+		public bool isKinematic, useGravity = true;
+		public float mass = 1f, angularDrag = 0.05f;
 		public RigidbodyConstraints constraints;
-		public CollisionDetectionMode collisionDetectionMode;
 		public Vector3 position { get => transform.position; set => transform.position = value; }
-		public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 		public void MovePosition(Vector3 p) => transform.position = p;
 		public void MoveRotation(Quaternion q) => transform.rotation = q;
 		public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force) => velocity += Scaled(f, mode);
 		public void AddTorque(Vector3 t, ForceMode mode = ForceMode.Force) => angularVelocity += Scaled(t, mode);
 		Vector3 Scaled(Vector3 f, ForceMode mode) => mode == ForceMode.VelocityChange ? f : mode == ForceMode.Impulse ? f / mass
 			: mode == ForceMode.Acceleration ? f * Time.deltaTime : f * Time.deltaTime / mass;
-		public void Sleep() { velocity = angularVelocity = Vector3.zero; }
-		public void WakeUp() { }
 		internal void Move(float dt) {
 			if (isKinematic) return;
 			if (useGravity) velocity += Physics.gravity * dt;
@@ -61,24 +53,17 @@ namespace UnityEngine {
 	}
 
 	public struct RaycastHit {
-		public Vector3 point, normal;
+		public Vector3 point;
 		public float distance;
 		public Collider collider;
-		public Transform transform => collider ? collider.transform : null;
-		public Rigidbody rigidbody => collider ? collider.attachedRigidbody : null;
 	}
 
 	public struct LayerMask {
 		static readonly List<string> _names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
-		public int value;
-		public static implicit operator int(LayerMask m) => m.value;
-		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 		public static int NameToLayer(string name) {
 			if (!_names.Contains(name)) _names.Add(name);
 			return _names.IndexOf(name);
 		}
-		public static string LayerToName(int layer) => layer < _names.Count ? _names[layer] : "";
-		public static int GetMask(params string[] names) => names.Aggregate(0, (m, n) => m | 1 << NameToLayer(n));
 	}
 
 	public static class Physics {
@@ -130,7 +115,7 @@ namespace UnityEngine {
 			foreach (var c in Object.FindObjectsOfType<Collider>()) {
 				if (!c.enabled || (layerMask & 1 << c.gameObject.layer) == 0 || c.isTrigger && !queriesHitTriggers) continue;
 				if (Slab(ray, c.bounds, out var d) && d <= maxDistance)
-					hits.Add(new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d), normal = -ray.direction });
+					hits.Add(new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) });
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
@@ -140,8 +125,6 @@ namespace UnityEngine {
 			hit = all.FirstOrDefault();
 			return all.Length > 0;
 		}
-		public static bool Raycast(Vector3 origin, Vector3 dir, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(new Ray(origin, dir), out hit, maxDistance, layerMask);
-		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(ray, out _, maxDistance, layerMask);
 		static bool Slab(Ray r, Bounds b, out float dist) {
 			float lo = 0, hi = float.PositiveInfinity;
 			for (var i = 0; i < 3; i++) {
@@ -156,46 +139,38 @@ namespace UnityEngine {
 
 	// Navigation: no mesh; every point is on it, every path is straight and complete.
 	public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
-	public enum ObstacleAvoidanceType { NoObstacleAvoidance, LowQualityObstacleAvoidance, MedQualityObstacleAvoidance, GoodQualityObstacleAvoidance, HighQualityObstacleAvoidance }
-	public struct NavMeshHit { public Vector3 position, normal; public float distance; public int mask; public bool hit; }
-	public class OffMeshLink : Component { public int area; public bool activated = true; public Transform startTransform, endTransform; }
-	public struct OffMeshLinkData { public bool activated, valid; public Vector3 startPos, endPos; public OffMeshLink offMeshLink; }
-	public class NavMeshObstacle : Behaviour { public bool carving; }
+	public struct NavMeshHit { public Vector3 position; }
+	public class OffMeshLink : Component { public int area; public bool activated = true; public Transform endTransform; }
+	public struct OffMeshLinkData { public bool activated; public Vector3 endPos; public OffMeshLink offMeshLink; }
+	public class NavMeshObstacle : Behaviour { }
 	public static class NavMesh {
-		public const int AllAreas = -1;
 		public static int GetAreaFromName(string name) => name == "Walkable" ? 0 : name == "Not Walkable" ? 1 : name == "Jump" ? 2 : 3;
 		public static bool SamplePosition(Vector3 p, out NavMeshHit hit, float maxDistance, int mask) {
-			hit = new NavMeshHit { position = new Vector3(p.x, 0, p.z), hit = true, mask = mask };
+			hit = new NavMeshHit { position = new Vector3(p.x, 0, p.z) };
 			return true;
 		}
 	}
 	public class NavMeshAgent : Behaviour, ITick {
-		public float speed = 3.5f, angularSpeed = 120f, acceleration = 8f, stoppingDistance, radius = 0.5f, height = 2f, baseOffset;
-		public bool updateRotation = true, updatePosition = true, autoTraverseOffMeshLink = true, autoBraking = true;
-		public int areaMask = -1;
-		public ObstacleAvoidanceType obstacleAvoidanceType;
+		public float speed = 3.5f, angularSpeed = 120f, stoppingDistance;
+		public bool updateRotation = true, updatePosition = true, autoTraverseOffMeshLink = true;
 		public bool isStopped;
 		Vector3? _dest;
-		public Vector3 destination { get => _dest ?? transform.position; set => SetDestination(value); }
+		public Vector3 destination => _dest ?? transform.position;
 		public bool hasPath => _dest.HasValue;
-		public bool pathPending => false;
 		public bool isOnNavMesh => enabled && gameObject.activeInHierarchy;
 		public bool isOnOffMeshLink => false;
 		public OffMeshLinkData currentOffMeshLinkData => new OffMeshLinkData();
 		public NavMeshPathStatus pathStatus => NavMeshPathStatus.PathComplete;
 		public float remainingDistance => _dest.HasValue ? Vector3.Distance(Flat(transform.position), Flat(_dest.Value)) : 0f;
 		public Vector3 desiredVelocity => !_dest.HasValue || isStopped || remainingDistance <= Math.Max(stoppingDistance, 1e-3f) ? Vector3.zero : (Flat(_dest.Value) - Flat(transform.position)).normalized * speed;
-		public Vector3 velocity { get => desiredVelocity; set { } }
-		public Vector3 nextPosition { get => transform.position; set => transform.position = value; }
 		static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z);
 		public bool SetDestination(Vector3 p) { if (!isOnNavMesh) return false; _dest = p; return true; }
 		public void ResetPath() { _dest = null; isStopped = false; } // the stop belongs to the cleared path
 		public void Stop() => isStopped = true;
 		public void Resume() => isStopped = false;
 		public void Move(Vector3 offset) => transform.position += offset;
-		public bool Warp(Vector3 p) { transform.position = p; return true; }
 		public void CompleteOffMeshLink() { }
-		public bool FindClosestEdge(out NavMeshHit hit) { hit = new NavMeshHit { position = transform.position, hit = true }; return true; }
+		public bool FindClosestEdge(out NavMeshHit hit) { hit = new NavMeshHit { position = transform.position }; return true; }
 		void ITick.Tick(float dt) {
 			if (!enabled) { isStopped = false; _dest = null; } // a disabled agent leaves the navigation: no path, no stop
 			if (!enabled || !updatePosition) return;
