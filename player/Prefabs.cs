@@ -11,11 +11,13 @@ namespace Player {
 		public static void Build() {
 			All.Clear();
 			BuildMaze();
+			BuildBonus();
 			BuildHome();
 			BuildDaily();
 		}
 
 		static partial void BuildMaze();
+		static partial void BuildBonus();
 		static partial void BuildHome();
 		static partial void BuildDaily();
 	}

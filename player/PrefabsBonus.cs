@@ -1,39 +1,28 @@
-// The bonus pieces' prefabs, built once per boot on first use (kept as assets, children of one asset root): the trophy
-// piece models by PartialItem.Variant name with their pickup starburst, the portal flash, the puddle ripple, the
-// sandworm, and the block puzzle's blocks (each named and labelled by its size and cell, as the user sees the board).
+// The bonus pieces' prefabs: the trophy piece models by PartialItem.Variant name, the portal flash, the puddle ripple,
+// the sandworm, and the block puzzle's blocks (each named and labelled by its size and cell, as the user sees the board).
 using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace Player {
-	public static class BonusPrefabs {
-		static Transform _root;
+	public static partial class Prefabs {
 		public static LinksList Pieces;
-		public static GameObject Burst, Flash, Ripple, Sandworm, Block3x1, Block1x3, Block2x1, Block1x2, BlockKey;
+		public static GameObject Flash, Ripple, Sandworm, Block3x1, Block1x3, Block2x1, Block1x2, BlockKey;
 
-		public static void Ensure() {
-			if (_root) return;
-			_root = Host.MakeAsset(new GameObject("BonusPrefabs")).transform;
+		static partial void BuildBonus() {
 			var names = Enum.GetNames(typeof(PartialItem.Variant));
-			Pieces = new LinksList { Links = Array.ConvertAll(names, n => B.Go(n, _root, typeof(MeshRenderer))) };
-			Burst = Fx<Starburst>("Burst", 1f, s => s.Rend = s.GetComponent<MeshRenderer>());
-			Flash = Fx<PortalEffect>("Flash", 1f, p => p.Rend = new[] { p.GetComponent<MeshRenderer>() });
-			Ripple = Fx<Effect>("Ripple", 1f, null);
-			Sandworm = Fx<Effect>("Sandworm", 4f, null);
+			Pieces = new LinksList { Links = Array.ConvertAll(names, n => Host.MakeAsset(B.Go(n, (Transform)null, typeof(MeshRenderer)))) };
+			Flash = Fx<PortalEffect>("Flash");
+			Flash.GetComponent<PortalEffect>().Rend = new[] { Flash.GetComponent<MeshRenderer>() };
+			Ripple = Fx<Effect>("Ripple");
+			Sandworm = Fx<Effect>("Sandworm", 4f);
 			Sandworm.AddComponent<ShaiHulud>().Anim = Sandworm.AddComponent<Animator>();
 			Block3x1 = Block("3x1"); Block1x3 = Block("1x3"); Block2x1 = Block("2x1"); Block1x2 = Block("1x2"); BlockKey = Block("Key");
 		}
 
-		static GameObject Fx<T>(string name, float life, Action<T> set) where T : Effect {
-			var e = B.Go(name, _root, typeof(MeshRenderer)).AddComponent<T>();
-			e.Lifetime = life;
-			set?.Invoke(e);
-			return e.gameObject;
-		}
-
 		static GameObject Block(string name) {
-			var e = B.Ui<BlocksElement>(name, _root);
+			var e = Host.MakeAsset(B.Ui<BlocksElement>(name, (Transform)null));
 			e.gameObject.AddComponent<Image>();
 			e.Images = new[] { B.Image("Art", e) };
 			e.gameObject.AddComponent<BlockLabel>().Label = B.Text("Label", e);

@@ -29,9 +29,9 @@ namespace Player {
 			GuideBall.AddComponent<MagicBall>().With(b => { b.BallBone = bone.transform; b.SmokePrefab = Smoke; });
 		}
 
-		static GameObject Fx<T>(string name) where T : Effect {
+		static GameObject Fx<T>(string name, float lifetime = 1f) where T : Effect {
 			var go = Host.MakeAsset(B.Go(name, (Transform)null, typeof(MeshRenderer)));
-			go.AddComponent<T>().Lifetime = 1f;
+			go.AddComponent<T>().Lifetime = lifetime;
 			return go;
 		}
 

@@ -10,7 +10,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Object = UnityEngine.Object;
 
 namespace Player {
 	public static class Runner {
@@ -59,9 +58,7 @@ namespace Player {
 		/// <summary>The live object at a path of names ("Canvas/Play"), matched at the end of its full path; active ones first.</summary>
 		public static GameObject Find(string path) {
 			var parts = path.Trim('/').Split('/');
-			var all = Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).ToList();
-			var hidden = Object.FindObjectsOfType<Transform>().SelectMany(t => t.GetComponentsInChildren<Transform>(true)).Select(t => t.gameObject);
-			foreach (var go in all.Concat(hidden)) {
+			foreach (var go in Host.Live().OrderBy(g => !g.activeInHierarchy)) {
 				var t = go.transform;
 				var i = parts.Length - 1;
 				while (i >= 0 && t != null && t.name == parts[i]) { t = t.parent; i--; }
@@ -85,7 +82,7 @@ namespace Player {
 		/// <summary>The texts the active UI shows, in hierarchy order, and the currency bar.</summary>
 		public static List<string> Look() {
 			var lines = new List<string>();
-			foreach (var root in Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
+			foreach (var root in Host.Roots())
 				foreach (var text in root.GetComponentsInChildren<TMP_Text>())
 					if (text.enabled && !string.IsNullOrEmpty(text.text)) lines.Add(text.name + ": " + text.text.Replace("\n", " "));
 			var d = Database.Data;

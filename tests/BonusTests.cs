@@ -47,7 +47,7 @@ public class BonusTests {
 		Enter("Garden_002");
 		Assert.NotNull(Runner.Find("Level/Trophy"));
 		Play.Do("hold A 1");
-		Assert.True(Lit("Medal/Trophy") && Runner.Find("Burst"));
+		Assert.True(Lit("Medal/Trophy") && Runner.Find("PickupBurst"));
 		Assert.True(Database.GetTrophy(PartialItem.Variant.Anubis1) && Database.GetTrophyShine(PartialItem.Variant.Anubis1));
 		Play.Do("hold Escape", "click PauseMenu/Root/Restart", "wait 2");
 		Assert.Null(Runner.Find("Level/Trophy"));

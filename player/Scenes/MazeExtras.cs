@@ -15,7 +15,6 @@ namespace Player {
 		static readonly string[] Regions = { "Garden", "Park", "Desert", "Oasis", "Swamp", "Pond" };
 
 		public static void Decorate(LevelDef level, GameObject root) {
-			BonusPrefabs.Ensure();
 			var region = Array.IndexOf(Regions, level.Scene.Split('_')[0]);
 			var n = int.Parse(level.Scene.Substring(level.Scene.Length - 3));
 			var at = root.transform;
@@ -27,7 +26,6 @@ namespace Player {
 		}
 
 		public static void BuildSquirrels(LevelDef level) {
-			BonusPrefabs.Ensure();
 			var frame = Frame();
 			var root = frame.transform;
 			var key = Database.AnimalLevels.First(a => a.Value == level.Scene).Key.ToString();
@@ -46,7 +44,6 @@ namespace Player {
 		}
 
 		public static void BuildCthulhu() {
-			BonusPrefabs.Ensure();
 			var root = Frame().transform;
 			var core = B.Go("Cthulhu", (Transform)null, typeof(CthulhuCore)).GetComponent<CthulhuCore>();
 			var cam = B.Go("Camera", core, typeof(Camera), typeof(CameraFollow), typeof(CameraSight));
@@ -82,14 +79,14 @@ namespace Player {
 		static void Piece(PartialItem.Variant v, Vector3 at, Transform parent) {
 			var go = Trigger("Trophy", at, 1f, parent);
 			go.AddComponent<PartialItem>().With(p => {
-				p.Current = v; p.PickupEffect = BonusPrefabs.Burst; p.Prefabs = BonusPrefabs.Pieces; p.Anchor = B.Go("Anchor", go).transform;
+				p.Current = v; p.PickupEffect = Prefabs.PickupBurst; p.Prefabs = Prefabs.Pieces; p.Anchor = B.Go("Anchor", go).transform;
 			});
 		}
 
 		static void Portal(PortalColor c, Vector3 at, Transform parent) {
 			var p = B.Go("Portal", at, parent, typeof(OffMeshLink)).AddComponent<Portal>();
 			p.Variant = c;
-			p.EffectPrefab = BonusPrefabs.Flash;
+			p.EffectPrefab = Prefabs.Flash;
 			p.Rend = B.Go("Glow", p, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
 			Zone("Small", 0.6f, p, p.SmallZoneEnter, p.SmallZoneExit);
 			Zone("Zone", 3f, p, p.ZoneEnter, p.ZoneExit);
@@ -104,7 +101,7 @@ namespace Player {
 		static void Puddle(Vector3 at, Transform parent, bool sand) {
 			var go = Trigger("Puddle", at, 2f, parent);
 			go.AddComponent<Puddle>().With(p => {
-				p.EffectPrefab = sand ? BonusPrefabs.Sandworm : BonusPrefabs.Ripple; p.EffectOnStep = !sand; p.EffectOnJump = sand;
+				p.EffectPrefab = sand ? Prefabs.Sandworm : Prefabs.Ripple; p.EffectOnStep = !sand; p.EffectOnJump = sand;
 			});
 			go.AddComponent<StepSoundOverride>().OvrSound = sand ? StepSound.Sand : StepSound.Puddle;
 		}
@@ -117,11 +114,11 @@ namespace Player {
 			mini.Root = B.Panel("Puzzle", mini);
 			var board = mini.Board = B.Ui<BlocksBoard>("Board", mini.Root);
 			board.Root = B.Ui<RectTransform>("Blocks", board);
-			board.Prefab3x1 = BonusPrefabs.Block3x1;
-			board.Prefab1x3 = BonusPrefabs.Block1x3;
-			board.Prefab2x1 = BonusPrefabs.Block2x1;
-			board.Prefab1x2 = BonusPrefabs.Block1x2;
-			board.PrefabKey = BonusPrefabs.BlockKey;
+			board.Prefab3x1 = Prefabs.Block3x1;
+			board.Prefab1x3 = Prefabs.Block1x3;
+			board.Prefab2x1 = Prefabs.Block2x1;
+			board.Prefab1x2 = Prefabs.Block1x2;
+			board.PrefabKey = Prefabs.BlockKey;
 			B.Text("Exit", board, "Key to 2 5");
 		}
 	}

@@ -16,7 +16,6 @@ namespace UnityEngine {
 		static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
 		static readonly List<Coroutine> _routines = new List<Coroutine>();
 		static readonly List<(Object obj, float at)> _doomed = new List<(Object, float)>();
-		static HashSet<(Collider, Collider)> _contacts = new HashSet<(Collider, Collider)>();
 		static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
 		static AsyncOperation _pendingLoad;
 		static string _pendingScene;
@@ -104,7 +103,7 @@ namespace UnityEngine {
 			if (mi == null) return null;
 			try {
 				var result = mi.Invoke(m, mi.GetParameters().Length == 0 ? null : new[] { arg });
-				if (result is IEnumerator e && name != "StartCoroutine" && (name == "Start" || name.StartsWith("On"))) { StartRoutine(m, e); return null; }
+				if (result is IEnumerator e && (name == "Start" || name.StartsWith("On"))) { StartRoutine(m, e); return null; }
 				return result;
 			} catch (TargetInvocationException ex) {
 				Debug.LogException(ex.InnerException);
@@ -198,8 +197,9 @@ namespace UnityEngine {
 			foreach (var m in _behaviours.ToList())
 				if (m._awoken && !m._started && m.isActiveAndEnabled && !m._destroyed) { m._started = true; Call(m, "Start"); }
 			Each("FixedUpdate");
-			Physics.Step(Time.deltaTime, Live().Where(g => g.activeInHierarchy).SelectMany(g => g._components).ToList());
-			foreach (var t in Live().Where(g => g.activeInHierarchy).SelectMany(g => g._components).OfType<ITick>().ToList()) t.Tick(Time.deltaTime);
+			var live = Live().Where(g => g.activeInHierarchy).SelectMany(g => g._components).ToList();
+			Physics.Step(Time.deltaTime, live);
+			foreach (var t in live.OfType<ITick>()) t.Tick(Time.deltaTime);
 			Each("Update");
 			RunRoutines(false);
 			Each("LateUpdate");
@@ -224,12 +224,10 @@ namespace UnityEngine {
 				if (m._started && m.isActiveAndEnabled && !m._destroyed) Call(m, message);
 		}
 
-		/// <summary>Removes every object and routine: a fresh engine for the next boot.</summary>
+		/// <summary>Removes every object and routine; the start puts the static values back itself, as in a new process.</summary>
 		public static void Reset() {
 			foreach (var go in _objects.ToList()) if (go.transform.parent == null) DestroyNow(go);
-			_objects.Clear(); _behaviours.Clear(); _routines.Clear(); _doomed.Clear(); _contacts.Clear();
-			_pendingScene = null; SceneName = ""; QuitRequested = false; _building = 0;
-			Time.Reset();
+			_objects.Clear(); _behaviours.Clear(); _routines.Clear(); _doomed.Clear();
 		}
 
 		// Instantiate: a deep copy of the object's tree; references inside the copy point at the copy, as Unity's serializer does.
@@ -346,6 +344,5 @@ namespace UnityEngine {
 			unscaledDeltaTime = dt; unscaledTime += dt;
 			deltaTime = dt * timeScale; time += deltaTime;
 		}
-		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0; frameCount = 0; timeScale = 1f; }
 	}
 }
