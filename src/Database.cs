@@ -423,7 +423,6 @@ public static class Database
             }
         }
 
-        Levels[0].Unlock();
         UnlockFreeCharacters();
 
         var ch = GetCharacter(Data.CharacterId);
@@ -434,6 +433,7 @@ public static class Database
             Data.AddCandy(FREE_CANDY + 1);
             Data.AddGuide(FREE_GUIDE + 2);
         }
+        Levels[0].Unlock();
     }
 
     private static void UnlockFreeCharacters()
@@ -700,7 +700,7 @@ public static class Database
 
     public static bool RegionMastered(string region)
     {
-        for (var i = 1; i < 10; i++)
+        for (var i = 1; i <= 10; i++)
         {
             if (GetLevel(string.Format("{0}_{1:D3}", region, i)).Mode < LevelMode.Star3) return false;
         }

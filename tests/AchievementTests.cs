@@ -64,15 +64,18 @@ public class AchievementTests {
 	}
 
 	[Fact]
-	public void ARegionIsMasteredWhenItsNineLevelsHaveThreeStars() {
+	public void ARegionIsMasteredWhenItsTenLevelsHaveThreeStars() {
 		Boot();
 		Achievements.CheckForAchievments();
 		Social.LoadAchievements(a => Assert.Empty(a));
-		for (var n = 1; n <= 9; n++) Database.GetLevel($"Park_{n:D3}").Mode = n == 9 ? LevelMode.Star2 : LevelMode.Star3;
+		for (var n = 1; n <= 9; n++) Database.GetLevel($"Park_{n:D3}").Mode = LevelMode.Star3;
 		Achievements.EndLevelAchievments();
 		Assert.Equal(90, Percent(GoogleData.achievement_through_the_parks));
 		Assert.Equal(0, Percent(GoogleData.achievement_master_of_the_parks));
-		Database.GetLevel("Park_009").Mode = LevelMode.Star3;
+		Database.GetLevel("Park_010").Mode = LevelMode.Star1;
+		Achievements.EndLevelAchievments();
+		Assert.Equal(0, Percent(GoogleData.achievement_master_of_the_parks));
+		Database.GetLevel("Park_010").Mode = LevelMode.Star3;
 		Achievements.EndLevelAchievments();
 		Assert.Equal(100, Percent(GoogleData.achievement_master_of_the_parks));
 		Assert.Equal(0, Percent(GoogleData.achievement_master_of_the_gardens));

@@ -135,12 +135,12 @@ public class MazeTests {
 	public void TheResultsFollowTheStarRulesAndTheCoinSum(LevelMode saved, float best, LevelRunMode run, bool all, int coins, float time,
 		Protagonist who, LevelMode mode, int purse, float bestAfter) {
 		Play.Boot();
-		Garden1.Mode = saved; Garden1.BestTime = best; Data.CharacterId = who;
+		Garden1.Mode = saved; Garden1.BestTime = best; Data.CharacterId = who; var candy = Data.Candy;
 		Semaphore.LastLevelScene = "Garden_001"; Semaphore.LastRunMode = run;
 		Immortal.LoadMaze(Garden1);
 		Assert.True(Runner.Until(() => Level.Main != null));
 		Level.Main.EndLevel.Refresh(Garden1, run, all, coins, time);
-		Assert.Equal((mode, purse, 0, 9, bestAfter), (Garden1.Mode, Data.Purse, Data.Candy, Data.Energy, Garden1.BestTime));
+		Assert.Equal((mode, purse, candy, 9, bestAfter), (Garden1.Mode, Data.Purse, Data.Candy, Data.Energy, Garden1.BestTime));
 		Assert.Equal(LevelMode.Locked, Database.GetLevel("Garden_002").Mode);
 	}
 

@@ -13,7 +13,7 @@ public class ShopTests {
 	/// <summary>A fresh boot, the save changes, then the library, whose shop bar is shown.</summary>
 	static void ToLibrary(Action<GameData> setup) {
 		Play.Boot();
-		Data.Comics = 1;
+		Data.Comics = 1; Data.Candy = Data.GuideBall = 0;
 		setup(Data);
 		Play.Do("click Menu/Library", "wait 1");
 		Assert.Equal(GameScreens.Home, Immortal.CurrScreen);
