@@ -70,7 +70,7 @@ namespace Player {
 		static GameObject Need(string path) => Find(path) ?? throw new ArgumentException("No object " + path);
 
 		public static void Click(string path) => UIInput.Click(Need(path), () => Frames(Step));
-		public static void Toggle(string path, bool on) { var t = Need(path).GetComponent<UnityEngine.UI.Toggle>(); if (t.interactable) t.isOn = on; }
+		public static void Toggle(string path, bool on) { var t = Need(path).GetComponent<UnityEngine.UI.Toggle>(); if (t && t.interactable && t.isActiveAndEnabled) t.isOn = on; }
 		public static void Slide(string path, float value) => UIInput.Slide(Need(path), value);
 		public static void Drag(string path, float dx, float dy) => UIInput.Drag(Need(path), new Vector2(dx, dy), () => Frames(After));
 		public static void Hold(KeyCode key, float seconds) {
@@ -79,16 +79,26 @@ namespace Player {
 			Input.SetKey(key, false);
 		}
 
-		/// <summary>The texts the active UI shows, in hierarchy order, and the currency bar.</summary>
+		/// <summary>The texts the active UI shows, in hierarchy order, what a level shows of its world, and the currency bar.</summary>
 		public static List<string> Look() {
 			var lines = new List<string>();
 			foreach (var root in Host.Roots())
 				foreach (var text in root.GetComponentsInChildren<TMP_Text>())
 					if (text.enabled && !string.IsNullOrEmpty(text.text)) lines.Add(text.name + ": " + text.text.Replace("\n", " "));
+			var girl = Level.Main ? Level.Main.Girl : null;
+			if (girl) {
+				lines.Add($"[Here] {girl.name} {At(girl.transform)}  key {(Level.Main.HasKey ? "held" : "none")}");
+				foreach (var go in Host.Live())
+					if (go.activeInHierarchy && go.GetComponentInParent<Character>() != girl && !go.GetComponent<MobWaypoint>()
+						&& go.GetComponents<Collider>().Any(c => c.enabled && c.isTrigger))
+						lines.Add($"[There] {(go.transform.parent ? go.transform.parent.name + "/" : "")}{go.name} {At(go.transform)}");
+			}
 			var d = Database.Data;
 			if (d != null) lines.Add($"[Bar] Coins {d.Purse}  Candy {d.Candy}  Balls {d.GuideBall}  Gems {d.Gems}  Energy {(d.UnlimitedPower ? "INFINITE" : d.Energy.ToString())}  ({Immortal.CurrScreen})");
 			return lines;
 		}
+
+		static string At(Transform t) => string.Format(CultureInfo.InvariantCulture, "x {0:0.0} z {1:0.0}", t.position.x, t.position.z);
 
 		/// <summary>One typed action: click, toggle, slide, drag, hover, hold, wait, look, quit. False once the game quits.</summary>
 		public static bool Do(string line) {
@@ -111,6 +121,8 @@ namespace Player {
 				}
 			} catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException) {
 				Out("Cannot " + line + ": " + e.Message);
+			} catch (Exception e) {
+				Debug.LogException(e);
 			}
 			Frames(After);
 			return !Host.QuitRequested;

@@ -1,11 +1,13 @@
 // Jobs 10 to 12 through the player on the bonus layouts (MazeExtras: from the walk-in spot (0, 0, 1) a trophy piece
-// west, a puddle east, a portal south, the puzzle door's lock west of (0, 0, 4); in the squirrel levels the animals'
-// waypoints centre there); the rules beneath: BlocksElement's free-cell bounds and snapping, the Cthulhu chest's
+// west, a puddle east, a portal south, the puzzle door's lock west of (0, 0, 4); in the squirrel levels the animals
+// keep 6 north, where the user walks to them); the rules beneath: BlocksElement's free-cell bounds and snapping, the Cthulhu chest's
 // rewards, Database.AddTrophyAnimal and AnimalTaken.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Player;
 using UnityEngine;
 using UnityEngine.UI;
@@ -31,15 +33,34 @@ public class BonusTests {
 		var ball = Object.FindObjectOfType<MagicBall>().transform;
 		var mob = Object.FindObjectsOfType<MobController>().MinBy(m => (m.transform.position - ball.position).sqrMagnitude);
 		Assert.Equal(mob.transform.position, ball.GetComponent<NavMeshAgent>().destination);
-		// The animals' rounds cross the spot where the character stands, so they run into it.
-		Assert.True(Runner.Until(() => SquirrelCounter.Main.SquirrelOn[0].enabled, 200f));
+		Play.Do("wait 60");
+		Assert.False(SquirrelCounter.Main.SquirrelOn[0].enabled);
+		WalkToAnimals(() => SquirrelCounter.Main.SquirrelOn[0].enabled);
 		Assert.True(Lit("Medal/Rabbit"));
 		Assert.Equal((Color.green, 5), (SquirrelCounter.Main.SquirrelOn[0].color, SquirrelCounter.Main.SquirrelOn.Count(i => i.enabled) + Object.FindObjectsOfType<MobSpawner>().Length));
-		Assert.True(Runner.Until(() => Level.Main.State == LevelState.Finished, 400f));
-		Play.Do("wait 1");
+		WalkToAnimals(() => Level.Main.State != LevelState.Active);
+		Play.Do("wait 3");
 		Assert.Contains("Goal: You caught all Cryspets!", Play.Look());
 		Assert.Equal((LevelMode.Star1, LevelMode.Unlocked, 10), (Database.GetLevel("Park_011").Mode, Database.GetLevel("Desert_001").Mode, Data.Energy));
 		Assert.True(Database.GetAnimalShine(BonusAnimal.Rabbit));
+	}
+
+	/// <summary>As a user reading `look`: a short hold towards the nearest animal it shows, again until done.</summary>
+	static void WalkToAnimals(Func<bool> done) {
+		static Vector2 At(string line) {
+			var m = Regex.Match(line, @"x (\S+) z (\S+)");
+			return new Vector2(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
+		}
+		for (var i = 0; i < 500 && !done(); i++) {
+			var look = Play.Look().Split('\n');
+			var here = At(look.Single(l => l.StartsWith("[Here]")));
+			var animals = look.Where(l => l.StartsWith("[There] Rabbit")).Select(At).ToList();
+			if (animals.Count == 0) { Play.Do("wait 0.5"); continue; }
+			var to = animals.MinBy(a => (a - here).sqrMagnitude) - here;
+			var key = Math.Abs(to.x) > Math.Abs(to.y) ? (to.x > 0 ? "D" : "A") : (to.y > 0 ? "W" : "S");
+			Play.Do(FormattableString.Invariant($"hold {key} {Math.Min(Math.Max(Math.Abs(to.x), Math.Abs(to.y)) / 3f, 0.5f)}"));
+		}
+		Assert.True(done());
 	}
 
 	[Fact]

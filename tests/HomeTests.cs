@@ -105,6 +105,9 @@ public class HomeTests {
 		Assert.Contains("Name: Leena\nAbility: +10% Coins\nPrice: 0 / 20", Play.Look());
 		Play.Do("click Characters/Unlock", "toggle Costume1 on", "click Portraits/Kleo", "click Characters/Unlock");
 		Assert.False(Database.GetCharacter(Protagonist.Leena2).IsAvailable || Database.GetCharacter(Protagonist.Kleo).IsAvailable);
+		Play.Do("click Portraits/Iris", "toggle Costume2 on");
+		Assert.Contains("Name: Iris\nAbility: +15% Coins Double Candy duration", Play.Look());
+		Assert.False(Runner.Find("Costume2").GetComponent<UnityEngine.UI.Toggle>().isOn);
 		Play.Reboot();
 		Assert.Equal((1000, Protagonist.Leena), (Data.Purse, Data.CharacterId));
 		Play.Do("click Menu/Characters", "wait 1", "hold Escape", "wait 1");

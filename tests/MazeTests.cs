@@ -1,5 +1,6 @@
 // Jobs 7 to 9: a maze run, candy and guide ball, pause, through the player on the plain layout (hold W 1, hold D 1 walks
-// it); the rules beneath: the star rules and coin sum, AbilityTimer's states, Database.UnlockNextLevel at a region's end.
+// it, through the key door, the only way to the finish); the rules beneath: the star rules and coin sum, AbilityTimer's
+// states, Database.UnlockNextLevel at a region's end.
 using System.Linq;
 using Player;
 using UnityEngine;
@@ -43,12 +44,17 @@ public class MazeTests {
 	[Fact]
 	public void TheDoorWarnsAndHoldsWithoutTheKeyOpensWithItAndATapSkipsTheWalkOut() {
 		Enter(LevelMode.Unlocked);
+		var look = Play.Look();
+		Assert.Contains("[There] Level/Key x 0.0 z 3.6", look);
+		Assert.Contains("[There] Level/Finish x 2.3 z 4.0", look);
 		Play.Do("hold D 0.3", "hold W 1");
 		Assert.Contains("Warning: Find the Key to open this Door", Play.Look());
-		Play.Do("hold D 1");
+		Play.Do("hold W 0.6", "hold D 0.6", "hold S 0.5");
+		Assert.Equal(LevelState.Active, Level.Main.State);
+		Play.Do("hold Escape", "click PauseMenu/Root/Restart", "wait 2", "hold D 0.3", "hold W 1", "hold D 1");
 		Assert.InRange(Girl.transform.position.x, 0.85f, 1.05f);
 		Play.Do("hold A 0.3");
-		Assert.True(Level.Main.HasKey);
+		Assert.Matches(@"\[Here\] Girl x \S+ z \S+  key held", Play.Look());
 		Play.Do("hold D 1");
 		Assert.False(Level.Main.HasKey);
 		Assert.Equal(LevelState.Outro, Level.Main.State);

@@ -2,7 +2,8 @@
 // at (-3,0,1) on even levels, a puddle at (3,0,1) (quicksand with its sandworm in the desert) with its step sound, a portal
 // pair in the region's colour at (0,0,-2) and (-6,0,-2), a door guarded by the block puzzle with its lock at (-2,0,4).
 // Keys from the walk-in spot: hold A 1 the piece, hold D 1 the puddle, hold S 1 the portal, hold W 1 then hold A 1 the lock.
-// The squirrel levels: one spawner per catch, its waypoints the walk-in spot and four points 3 around it, and the counter.
+// The squirrel levels: one spawner per catch at (0,0,7), 6 north of the walk-in spot, its waypoints that spot and four
+// points 3 around it, so that the animals keep away until the character walks to them, and the counter.
 // The Cthulhu level: its camera, the win zone at (0,0,4.5) (hold W 1) and astray zones at (-3,0,1) and (3,0,1), the notice.
 using System;
 using System.Linq;
@@ -30,7 +31,7 @@ namespace Player {
 			var root = frame.transform;
 			var key = Database.AnimalLevels.First(a => a.Value == level.Scene).Key.ToString();
 			for (var i = 0; i < level.CatchCount; i++) {
-				var s = B.Go("Spawner" + (i + 1), Vector3.forward, root).AddComponent<MobSpawner>();
+				var s = B.Go("Spawner" + (i + 1), new Vector3(0, 0, 7), root).AddComponent<MobSpawner>();
 				s.transform.rotation = Quaternion.Euler(0, i * 18, 0);
 				s.MobKey = key;
 				s.MaxMobs = 1;

@@ -2,7 +2,8 @@
 // its interface (pad, candy, ball and jump buttons per side, timer, coins, key icon), key warning, skip shield, curtain,
 // medal, hint panel, pause menu and end level window; start, finish, collectables, key door and floor tiles in the world.
 // The layout (x right, z up): start (0,0) walking to (0,1), coins at z 2, 2.5, 3 and the key at z 3.6 on x 0; along
-// z 4 the key door's zone at x 0.5..1.1, its leaf at x 1.4, the finish at x 2.3 walking out to x 4.
+// z 4 the key door's zone at x 0.5..1.1, its leaf at x 1.4, the finish at x 2.3 walking out to x 4, walls on z 3 and 5
+// and x 4.7 closing the finish so that the way to it is through the door.
 // Keys that complete it: wait 2 (load and walk in), hold W 1, hold D 1, wait 3 (walk out, results).
 using TMPro;
 using UnityEngine;
@@ -24,6 +25,9 @@ namespace Player {
 				Tile(floor, new Vector3(0, 0, i));
 				if (i > 0) Tile(floor, new Vector3(i, 0, 4));
 			}
+			var walls = B.Go("Walls", root);
+			foreach (var z in new[] { 3f, 5f }) Box(B.Go("Wall", new Vector3(3, 0, z), walls.transform), new Vector3(3.4f, 2, 0.2f), false);
+			Box(B.Go("Wall", new Vector3(4.7f, 0, 4), walls.transform), new Vector3(0.2f, 2, 2.2f), false);
 			MazeExtras.Decorate(level, root.gameObject);
 		}
 
