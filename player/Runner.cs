@@ -70,7 +70,7 @@ namespace Player {
 		static GameObject Need(string path) => Find(path) ?? throw new ArgumentException("No object " + path);
 
 		public static void Click(string path) => UIInput.Click(Need(path), () => Frames(Step));
-		public static void Toggle(string path, bool on) { var t = Need(path).GetComponent<UnityEngine.UI.Toggle>(); if (t && t.interactable && t.isActiveAndEnabled) t.isOn = on; }
+		public static void Toggle(string path, bool on) => UIInput.Toggle(Need(path), on);
 		public static void Slide(string path, float value) => UIInput.Slide(Need(path), value);
 		public static void Drag(string path, float dx, float dy) => UIInput.Drag(Need(path), new Vector2(dx, dy), () => Frames(After));
 		public static void Hold(KeyCode key, float seconds) {

@@ -1,4 +1,5 @@
-// Stand-in for the EventSystem's input module: delivers the player's clicks, drags, hovers and slides to UI objects.
+// Stand-in for the EventSystem's input module: delivers the player's clicks, drags, hovers, slides and toggles to UI
+// objects, only to those shown and enabled.
 using System;
 using System.Linq;
 using UnityEngine.UI;
@@ -59,6 +60,11 @@ namespace UnityEngine.EventSystems {
 		public static void Slide(GameObject go, float value) {
 			var s = go.GetComponent<Slider>();
 			if (s && s.interactable && s.isActiveAndEnabled) s.value = value;
+		}
+
+		public static void Toggle(GameObject go, bool on) {
+			var t = go.GetComponent<Toggle>();
+			if (t && t.interactable && t.isActiveAndEnabled) t.isOn = on;
 		}
 	}
 }
