@@ -68,7 +68,10 @@ public class AbilityTimer {
 			}
 			AbilityCooldownUpdatedEvent.Invoke(GetCooldown01());
 		}
-		else if (_state != AbilityState.Ready && _state != AbilityState.Active) {
+		else if (_state != AbilityState.Ready && (_state != AbilityState.Active || Time.time >= _stopCooldown)) {
+			if (_state == AbilityState.Active) {
+				AbilityEndedEvent.Invoke();
+			}
 			_state = AbilityState.Ready;
 			AbilityReady.Invoke();
 		}

@@ -78,7 +78,8 @@ public class AchievmentService : BaseAchievments
 
         if (Achievements.ContainsKey(name))
         {
-            Social.Active.ReportProgress(name, Achievements[name].percentCompleted + (inc*100f/total), b => { });
+            Achievements[name].percentCompleted += inc*100f/total;
+            Social.Active.ReportProgress(name, Achievements[name].percentCompleted, b => { });
         }
     }
 

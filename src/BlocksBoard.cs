@@ -308,6 +308,7 @@ public class BlocksBoard : MonoBehaviour {
 
 	private int GetRandom() {
 		int res;
+		if (_taken.Count >= Puzzles.Length) { _taken.Clear(); }
 		do {
 			res = Random.Range(0, Puzzles.Length);
 		} while (_taken.Contains(res));

@@ -100,6 +100,8 @@ public class Comics : MonoBehaviour, IPointerClickHandler
         Time.timeScale = 1;
         var sound = _sound.Get();
         if (sound != null) sound.Stop(0.5f);
+        UITools.Off(ComicsRoot);
+        AudioController.UnpauseMusic();
         StopAllCoroutines();
     }
 

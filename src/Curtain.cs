@@ -58,7 +58,7 @@ public class Curtain : MonoBehaviour
 		_changing = true;
 		while (_pos > 0f)
 		{
-			SetPos01(Mathf.MoveTowards(_pos, 0f, Time.deltaTime*(speed==-1f?HideSpeed:speed)));
+			SetPos01(Mathf.MoveTowards(_pos, 0f, Time.unscaledDeltaTime*(speed==-1f?HideSpeed:speed)));
 			yield return new WaitForEndOfFrame();
 			if (!_changing)
 				yield break;

@@ -30,6 +30,7 @@ public class Effect : MonoBehaviour
 
 	public virtual void PlaceAt(Vector3 target)
 	{
+		Target = null;
 		_targetPos = target;
 		Init();
 	}

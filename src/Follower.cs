@@ -24,7 +24,7 @@ public class Follower : MonoBehaviour
 	{
 	    _target = _parent.TransformPoint(_local);
 	    var vec = _target - transform.position;
-        var rot = Quaternion.LookRotation(vec);
+        var rot = vec == Vector3.zero ? transform.rotation : Quaternion.LookRotation(vec);
 	    transform.rotation = Quaternion.RotateTowards(transform.rotation, rot, Time.deltaTime * ROTATION * (1 + 0.1f * _id * Mathf.Sin(Time.time + _id)));
 
 	    var distance = Vector3.Distance(transform.position, _target);

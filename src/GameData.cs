@@ -88,7 +88,7 @@ public class GameData
 
     public void SetEnergy(int i)
     {
-        if (Energy >= Database.MAX_ENERGY && Energy + i < Database.MAX_ENERGY)
+        if (Energy >= Database.MAX_ENERGY && i < Database.MAX_ENERGY)
         {
             LastEnergyGrant = DateTime.Now;
         }

@@ -158,7 +158,7 @@ public class Immortal : MonoBehaviour {
 
 		Debug.LogError("AssetBundle Manager: Init");
 
-		AssetBundleManager.SetSourceAssetBundleURL("http://bundles.example/AssetBundles/");
+		AssetBundleManager.SetSourceAssetBundleURL("https://bundles.example/AssetBundles/");
 
 		// Download the platform's AssetBundleManifest directly.
 		Debug.LogError("Platform manifest direct download: Start");

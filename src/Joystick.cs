@@ -132,6 +132,11 @@ public class Joystick : MonoBehaviour
     }
 
     
+    void OnDestroy()
+    {
+        enumeratedJoysticks = false;
+    }
+    
     public void Enable()
     {
         enabled = true;

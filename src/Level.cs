@@ -100,9 +100,8 @@ public class Level : MonoBehaviour {
 
         var levelDef = Semaphore.LastLevel();
 
-        LevelTask = levelDef.Type;
-
         if (Semaphore.LastLevel() != null) {
+            LevelTask = levelDef.Type;
             Timer.TimeLimit = levelDef.TimeLimit;
         }
         else {
@@ -118,7 +117,7 @@ public class Level : MonoBehaviour {
         if (NoKeyWarning) {
             NoKeyWarning.text = Local.T._("Find the Key to open this Door");
         }
-        if (LevelName) {
+        if (LevelName && levelDef != null) {
             LevelName.text = Local.T._(Semaphore.LastLevel().Name);
         }
 
@@ -146,7 +145,7 @@ public class Level : MonoBehaviour {
                 UITools.Off(Timer.gameObject);
                 PartialItem[] pis = FindObjectsOfType<PartialItem>();
                 for (int i = 0; i < pis.Length; i++) {
-                    DestroyObject(pis[i]);
+                    DestroyObject(pis[i].gameObject);
                 }
                 Collectable[] cs = FindObjectsOfType<Collectable>();
                 if (Database.Data.LastDailyChest == -1) {
@@ -177,7 +176,7 @@ public class Level : MonoBehaviour {
 
         Ctrl.Init();
 
-        if (levelDef.Type != LevelType.Home) {
+        if (LevelTask != LevelType.Home) {
             AdMob.Show();
         }
 

@@ -23,7 +23,7 @@ public class RotateSky : MonoBehaviour
 
     void OnDestroy()
     {
-        _rend = null;
+        if (_rend == GetComponent<MeshRenderer>()) _rend = null;
     }
 
     void Update()

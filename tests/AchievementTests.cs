@@ -52,6 +52,17 @@ public class AchievementTests {
 	}
 
 	[Fact]
+	public void IncrementsAddUpFromTheLoadedProgress() {
+		Play.Boot();
+		Social.Active = new LocalSocial();
+		Social.Active.ReportProgress(GoogleData.achievement_marathon, 10, b => { });
+		Achievements.Init();
+		Achievements.Service.IncrementAchievement(GoogleData.achievement_marathon, 5);
+		Achievements.Service.IncrementAchievement(GoogleData.achievement_marathon, 5);
+		Assert.Equal(20, Percent(GoogleData.achievement_marathon));
+	}
+
+	[Fact]
 	public void ATrophySetIsReportedWithItsTenthPiece() {
 		Boot();
 		var park = new[] { "Cart", "Shell", "Snail", "Turtle", "Mushroom" }.SelectMany(s => new[] { s + "1", s + "2" })

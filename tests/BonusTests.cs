@@ -8,6 +8,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Player;
 using UnityEngine;
 using UnityEngine.UI;
@@ -87,6 +88,12 @@ public class BonusTests {
 		Assert.Equal((-6f, -6f), (Girl.transform.position.x, Camera.main.transform.position.x));
 		Play.Do("hold S 0.5", "hold W 1");
 		Assert.Equal(0f, Girl.transform.position.x, 1);
+		// A ripple that once followed the character, placed anew, stays where it is placed.
+		var ripple = Object.Instantiate(Prefabs.Ripple).GetComponent<Effect>();
+		ripple.AttachTo(Girl.transform);
+		ripple.PlaceAt(new Vector3(3, 0, 1));
+		Runner.Frames(Runner.Step);
+		Assert.Equal(new Vector3(3, 0, 1), ripple.transform.position);
 	}
 
 	[Fact]
@@ -129,6 +136,9 @@ public class BonusTests {
 		Assert.True(MinigameRoot.Main.Root.activeSelf);
 		Play.Do("drag Key at 2 4 0 107");
 		Assert.Equal((1f, false, true), (Time.timeScale, MinigameRoot.Main.Root.activeSelf, door.Anim.GetBool("IsOpened")));
+		// Once every puzzle was dealt, a random one is still dealt.
+		var deal = Task.Run(() => { for (var i = 0; i <= BlocksBoard.Puzzles.Length; i++) board.Init(); });
+		Assert.True(deal.Wait(5000));
 	}
 
 	[Theory]

@@ -42,9 +42,11 @@ public class DailyTests : IDisposable {
 			d.GuideBall = 1;
 			d.FirstDaily = TrueTime.GetTrueTime().AddDays(-6);
 			d.LastDaily = TrueTime.GetTrueTime().AddDays(-2);
+			d.LastDailyScene = "Garden_002";
 			Play.Do("click Daily/Tab", "wait 1");
 			Assert.Contains("Message: Daily challenge is available\nCountdown: START\nDay: Today\nCoins: 100 coins", Play.Look());
 			Play.Do("click Daily/Start", "wait 3");
+			Assert.DoesNotContain("Trophy", Play.Look());
 			Runner.Click("Left/Ball");
 			var chest = Object.FindObjectsOfType<Collectable>().Single();
 			Assert.Equal((CollectableType.Chest, chest.transform.position), (chest.Kind, Object.FindObjectOfType<MagicBall>().GetComponent<NavMeshAgent>().destination));

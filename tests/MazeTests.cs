@@ -115,6 +115,11 @@ public class MazeTests {
 		Play.Do("hold Escape");
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(Level.Main.PauseMenu.IsActive && Scenes.Shop.ShopCanvas.activeSelf);
+		Curtain.Show();
+		Play.Do("wait 1");
+		Curtain.Hide();
+		Play.Do("wait 1");
+		Assert.Equal((0f, false), (Curtain.Main.GetComponent<CanvasGroup>().alpha, Curtain.Main.GetComponent<CanvasGroup>().blocksRaycasts));
 		Play.Do("toggle PauseMenu/Root/Sound off");
 		Assert.True(Immortal.Settings.LevelMute);
 		Play.Do("click PauseMenu/Root/Resume");
@@ -169,6 +174,21 @@ public class MazeTests {
 		timer.Cancel();
 		Run(2f);
 		Assert.Equal("RSaaaEcccRSaaEcR", log);
+		log = "";
+		timer.Start(1f, 0f);
+		Run(2f);
+		timer.Start(1f, 0f);
+		Run(0.5f);
+		Assert.Equal("SaERSa", log);
+	}
+
+	[Fact]
+	public void AMazeLoadedWithNoLevelSetRunsOnTheDefaultTimeLimit() {
+		Play.Boot();
+		Semaphore.LastLevelScene = null;
+		Application.LoadLevelAsync("Garden_001");
+		Assert.True(Runner.Until(() => Level.Main && Host.SceneName == "Garden_001", 5f));
+		Assert.Equal(15f, Level.Main.Timer.TimeLimit);
 	}
 
 	[Fact]

@@ -41,7 +41,9 @@ public class MenuTests : IDisposable {
 		Play.Do("hold Escape", "wait 2");
 		Assert.Contains("ExitLabel: tap to continue", Play.Look());
 		Assert.Equal("Main", Host.SceneName);
-		Play.Do("click Comics", "wait 2");
+		Runner.Click("Comics");
+		Assert.Equal(("Main", false), (Host.SceneName, Shows("ComicsRoot")));
+		Play.Do("wait 2");
 		Assert.Equal(("Map", 1f, 1), (Host.SceneName, Time.timeScale, Database.Data.Comics));
 		Play.Reboot();
 		Play.Do("click Library", "wait 2");

@@ -72,9 +72,12 @@ public class SaveTests {
 		d.AddEnergy(-1);
 		Assert.Equal(DateTime.MinValue, d.LastEnergyGrant);
 		Assert.Equal(Database.MAX_ENERGY - 2, d.Energy);
+		d.Energy = Database.MAX_ENERGY;
+		d.SetEnergy(Database.MAX_ENERGY - 1);
+		Assert.NotEqual(DateTime.MinValue, d.LastEnergyGrant);
 		d.UnlimitedPower = true;
 		d.AddEnergy(-1);
-		Assert.Equal(Database.MAX_ENERGY - 2, d.Energy);
+		Assert.Equal(Database.MAX_ENERGY - 1, d.Energy);
 	}
 
 	[Theory]

@@ -20,7 +20,7 @@ namespace UnityEngine {
 namespace UnityEngine.SocialPlatforms {
 	public interface IAchievement {
 		string id { get; }
-		double percentCompleted { get; }
+		double percentCompleted { get; set; }
 		bool completed { get; }
 	}
 
@@ -63,7 +63,10 @@ namespace UnityEngine.SocialPlatforms {
 			callback(true);
 		}
 
-		public void LoadAchievements(Action<IAchievement[]> callback) { callback(Progress.Values.ToArray<IAchievement>()); }
+		// Copies, as a service loads them: changing one changes nothing kept here.
+		public void LoadAchievements(Action<IAchievement[]> callback) {
+			callback(Progress.Values.Select(a => new Achievement { id = a.id, percentCompleted = a.percentCompleted }).ToArray<IAchievement>());
+		}
 
 		public void ShowAchievementsUI() {
 			Console.WriteLine("[Achievements]");
