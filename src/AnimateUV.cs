@@ -22,14 +22,14 @@ public class AnimateUV : MonoBehaviour
         {
             FirstFrame = Random.Range(0, FramesCount);
         }
-        UpdateUV(0);
+        UpdateUV(FirstFrame);
     }
 
     void Update()
     {
         float t = Time.time - _startTime; // Local time
 
-        int frame = (int) (t*Fps);
+        int frame = FirstFrame + (int) (t*Fps);
         frame = frame % FramesCount;
 
         if (_last != frame)

@@ -25,6 +25,7 @@ public class BaseWindow : MonoBehaviour, IDragHandler, IPointerClickHandler
 	public bool IsActive;
 
 	Coroutine _fade;
+	Coroutine _closing;
 
 	void Start()
 	{
@@ -66,6 +67,13 @@ public class BaseWindow : MonoBehaviour, IDragHandler, IPointerClickHandler
 
 	public void Open()
 	{
+		if (_closing != null)
+		{
+			StopCoroutine(_closing);
+			_closing = null;
+			IsActive = false;
+		}
+
 		if (IsActive)
 			return;
 
@@ -102,7 +110,7 @@ public class BaseWindow : MonoBehaviour, IDragHandler, IPointerClickHandler
 		if (Anim)
 		{
 			Anim.SetTrigger("Close");
-			StartCoroutine(CloseWithAnim());
+			_closing = StartCoroutine(CloseWithAnim());
 
 			if (FadeRoot)
 			{

@@ -301,7 +301,7 @@ public class BlocksBoard : MonoBehaviour {
 		float s = 0f;
 		while (s < 1f) {
 			s += Time.unscaledDeltaTime * 2f;
-			transform.localScale = Vector3.one * s;
+			transform.localScale = Vector3.one * Mathf.Min(s, 1f);
 			yield return new WaitForEndOfFrame();
 		}
 	}

@@ -600,7 +600,7 @@ public static class Database
         var ret = Data.PlayTime - Data.Rated > RATE_DELAY;
         if(ret)
         {
-            Data.Rated += RATE_DELAY;
+            Data.Rated += (int) ((Data.PlayTime - Data.Rated) / RATE_DELAY) * RATE_DELAY;
             Save(true);
         }
 

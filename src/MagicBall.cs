@@ -51,7 +51,7 @@ public class MagicBall : MonoBehaviour
 
     void NavigationUpdatedHandler()
     {
-        if (!isActiveAndEnabled)
+        if (!isActiveAndEnabled || !_target)
             return;
         _agent.SetDestination(_target.position);
         _agent.Resume();

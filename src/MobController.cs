@@ -220,7 +220,7 @@ public class MobController : MonoBehaviour
         else
         {
             var time = dist / AnimSpeedSpawn;
-            _char.Anim.SetFloat("AnimDespawnMul", time / AnimLenSpawn);
+            _char.Anim.SetFloat("AnimSpawnMul", AnimLenSpawn / time);
             _char.Speed = AnimSpeedSpawn;
             _char.Anim.SetFloat("Speed", AnimSpeedSpawn);
             

@@ -83,7 +83,7 @@ public class MobSpawner : MonoBehaviour {
 
     private IEnumerator SelectNewTarget(Character ch, float delay) {
 
-        yield return new WaitForSeconds(0.01f);
+        yield return new WaitForSeconds(delay);
         
         Transform target;
         if (SelectRandomWaypoint) {

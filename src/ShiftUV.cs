@@ -29,6 +29,12 @@ public class ShiftUV : MonoBehaviour
 		StartCoroutine(RandomBlink());
 	}
 
+	private void OnDestroy()
+	{
+		if (_mesh)
+			Destroy(_mesh);
+	}
+
 	private IEnumerator RandomBlink()
 	{
 		while (true)

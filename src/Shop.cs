@@ -307,7 +307,11 @@ public class Shop : MonoBehaviour {
 	{
 		while (!Advertisement.IsReady("rewardedVideo"))
 		{
-			_c++;
+			if (++_c > 20)
+			{
+				HandleShowResult(ShowResult.Failed);
+				yield break;
+			}
 			yield return new WaitForSeconds(0.5f);
 		}
 		ShowOptions options = new ShowOptions

@@ -99,7 +99,7 @@ public class TrueTime : MonoBehaviour
         {
             var addresses = Dns.GetHostEntry(ntpServer).AddressList;
             var ipEndPoint = new IPEndPoint(addresses[0], 123);
-            var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp) { ReceiveTimeout = 3000 };
+            using var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp) { ReceiveTimeout = 3000 };
 
             socket.Connect(ipEndPoint);
             socket.Send(ntpData);
