@@ -1,4 +1,4 @@
-// Job 18: the game's events reach the social service under the GoogleData ids, and are listed from options.
+// Achievements: the game's events reach the social service under the GoogleData ids, and are listed from options.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;

@@ -1,7 +1,8 @@
-// Jobs 10 to 12 through the player on the bonus layouts (MazeExtras: from the walk-in spot (0, 0, 1) a trophy piece
-// west, a puddle east, a portal south, the puzzle door's lock west of (0, 0, 4); in the squirrel levels the animals
-// keep 6 north, where the user walks to them); the rules beneath: BlocksElement's free-cell bounds and snapping, the Cthulhu chest's
-// rewards, Database.AddTrophyAnimal and AnimalTaken.
+// Squirrel levels, trophy pieces, portals, puddles, fail zones, Cthulhu and the block puzzle through the player on the
+// bonus layouts (MazeExtras: from the walk-in spot (0, 0, 1) a trophy piece west, a puddle east, a portal south, the
+// puzzle door's lock west of (0, 0, 4); in the squirrel levels the animals keep 6 north, where the user walks to them);
+// the rules beneath: BlocksElement's free-cell bounds and snapping, the Cthulhu chest's rewards,
+// Database.AddTrophyAnimal and AnimalTaken.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,4 +1,4 @@
-// Job 1: boot loads or creates the save, applies settings, starts store and achievements, opens the main menu.
+// Boot: loads or creates the save, applies settings, starts store and achievements, opens the main menu.
 using System.IO;
 using Xunit;
 

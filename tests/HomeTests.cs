@@ -1,4 +1,4 @@
-// Jobs 13 and 14: the library and the characters screen through the player; the rules beneath: CharDef.IsAttn and See.
+// The library and the characters screen through the player; the rules beneath: CharDef.IsAttn and See.
 using System;
 using System.Linq;
 using Player;

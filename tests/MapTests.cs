@@ -1,4 +1,4 @@
-// Job 6: the map and its level window through the player; LevelWindow's tabs and locks per mode.
+// The map and its level window through the player; LevelWindow's tabs and locks per mode.
 using System;
 using Player;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs 7 to 9: a maze run, candy and guide ball, pause, through the player on the plain layout (hold W 1, hold D 1 walks
+// A maze run, candy and guide ball, pause, through the player on the plain layout (hold W 1, hold D 1 walks
 // it, through the key door, the only way to the finish); the rules beneath: the star rules and coin sum, AbilityTimer's
 // states, Database.UnlockNextLevel at a region's end.
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 3, 4 and 5: first launch, comics, menu navigation and Escape, rate prompt, logo, options and language; then the
+// First launch, comics, menu navigation and Escape, rate prompt, logo, options and language; then the
 // rules beneath (KeyboardHelper's order, Local.T's plurals, Options' save/load and mute, CanBeAskedToRate's steps).
 using System;
 using System.Collections.Generic;

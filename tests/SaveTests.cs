@@ -1,4 +1,4 @@
-// Job 2: the save survives Database.Save and a new Database.Load; the rules the save data rests on.
+// Save and load: the save survives Database.Save and a new Database.Load; the rules the save data rests on.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Jobs 15 and 16: the shop and energy through the player (its bar shown in the library); the rules beneath: buying for
+// The shop and energy through the player (its bar shown in the library); the rules beneath: buying for
 // gems, the store's purchases, Database.GrantPeriodicEnergy and the countdown texts.
 using System;
 using System.Reflection;
