@@ -210,7 +210,7 @@ public class Controller : MonoBehaviour
 				CharDef data = Database.GetCharacter(Database.Data.CharacterId);
 				// Both values scale with the current character: multipliers 1.5 and 0.8 give 10.5
 				// and 12.
-				Level.Main.Girl.BoostSpeed(7 * data.CandyDurationMul, 15 * data.CooldownsMul);
+				Level.Main.Girl.BoostSpeed(Database.CANDY_DURATION * data.CandyDurationMul, Database.CANDY_COOLDOWN * data.CooldownsMul);
 
 				Shop.RefreshBar(true);
 				AudioController.Play(SoundCandy);
@@ -218,9 +218,9 @@ public class Controller : MonoBehaviour
 			}
 			else
 			{
-				// With no candy left the level pauses and the shop opens; the number picks what
-				// Shop.OpenShop shows (1 here, 2 for the guide).
-				PauseAndOpenShop(1);
+				// With no candy left the level pauses and the shop opens; the tab picks what
+				// Shop.OpenShop shows (candy here, balls for the guide).
+				PauseAndOpenShop(Shop.CANDY_TAB);
 			}
 		}
 
@@ -242,7 +242,7 @@ public class Controller : MonoBehaviour
 			}
 			else
 			{
-				PauseAndOpenShop(2);
+				PauseAndOpenShop(Shop.BALL_TAB);
 			}
 		}
 
@@ -258,12 +258,12 @@ public class Controller : MonoBehaviour
 	private void SpawnGuide()
 	{
 		CharDef character = Database.GetCharacter(Database.Data.CharacterId);
-		// The same 11 * GuideDurationMul goes to the timer and to the ball, so the indicator and
-		// the ball run for the same time.
-		_guideBall.Start(11 * character.GuideDurationMul, 15 * character.CooldownsMul);
+		// The same GUIDE_DURATION * GuideDurationMul goes to the timer and to the ball, so the
+		// indicator and the ball run for the same time.
+		_guideBall.Start(Database.GUIDE_DURATION * character.GuideDurationMul, Database.GUIDE_COOLDOWN * character.CooldownsMul);
 
 		GameObject go = ObjectPoolController.Instantiate(GuideBallPrefab);
-		go.GetComponent<MagicBall>().Init(Level.Main.Girl.transform.position, 11 * character.GuideDurationMul);
+		go.GetComponent<MagicBall>().Init(Level.Main.Girl.transform.position, Database.GUIDE_DURATION * character.GuideDurationMul);
 	}
 
 	public void StopGuide()

@@ -433,7 +433,7 @@ public class EndLevelWindow : MonoBehaviour
 		}
 		else
 		{
-			Shop.OpenShop(4);
+			Shop.OpenShop(Shop.ENERGY_TAB);
 		}
 	}
 

@@ -103,7 +103,7 @@ public class HomeLibrary : MonoBehaviour
     {
         if (Database.Data.Energy == 0)
         {
-            Shop.OpenShop(4);
+            Shop.OpenShop(Shop.ENERGY_TAB);
         }
         else
         {

@@ -279,7 +279,7 @@ public class LevelWindow : MonoBehaviour, IEventSystemHandler, IPointerClickHand
         }
         else
         {
-            Shop.OpenShop(4);
+            Shop.OpenShop(Shop.ENERGY_TAB);
         }
     }
 

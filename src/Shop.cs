@@ -161,23 +161,23 @@ public class Shop : MonoBehaviour {
 		FreeCandyText.text = Local.T._("Collect");
 		FreeBallText.text = Local.T._("Collect");
 		WatchAdText.text = Local.T._("Watch\nAdvertisement");
-		if (AllTabs[0].isOn)
+		if (AllTabs[COINS_TAB].isOn)
 		{
 			Banner.text = Local.T._("Get Coins");
 		}
-		else if (AllTabs[1].isOn)
+		else if (AllTabs[CANDY_TAB].isOn)
 		{
 			Banner.text = Local.T._("Get Candy");
 		}
-		else if (AllTabs[2].isOn)
+		else if (AllTabs[BALL_TAB].isOn)
 		{
 			Banner.text = Local.T._("Get Balls of Yarn");
 		}
-		else if (AllTabs[3].isOn)
+		else if (AllTabs[GEM_TAB].isOn)
 		{
 			Banner.text = Local.T._("Get Gems");
 		}
-		else if (AllTabs[4].isOn)
+		else if (AllTabs[ENERGY_TAB].isOn)
 		{
 			SetEnergyBanner();
 		}
@@ -192,7 +192,7 @@ public class Shop : MonoBehaviour {
 
 	private void EventCurrencyUpdated()
 	{
-		if (AllTabs[4].isOn)
+		if (AllTabs[ENERGY_TAB].isOn)
 		{
 			SetEnergyBanner();
 		}
@@ -229,11 +229,11 @@ public class Shop : MonoBehaviour {
 		OfferCoins[1].Init(this, 25000, 225f, BuyCoinsForGems);
 		OfferCoins[2].Init(this, 50000, 400f, BuyCoinsForGems);
 		OfferCoins[3].Init(this, 100000, 700f, BuyCoinsForGems);
-		OfferCandy[0].Init(this, 2, 0f, BuyCandyForGems);
+		OfferCandy[0].Init(this, Database.FREE_CANDY, 0f, BuyCandyForGems);
 		OfferCandy[1].Init(this, 20, 50f, BuyCandyForGems);
 		OfferCandy[2].Init(this, 100, 225f, BuyCandyForGems);
 		OfferCandy[3].Init(this, 200, 400f, BuyCandyForGems);
-		OfferBalls[0].Init(this, 1, 0f, BuyBallsForGems);
+		OfferBalls[0].Init(this, Database.FREE_GUIDE, 0f, BuyBallsForGems);
 		OfferBalls[1].Init(this, 10, 50f, BuyBallsForGems);
 		OfferBalls[2].Init(this, 50, 225f, BuyBallsForGems);
 		OfferBalls[3].Init(this, 100, 400f, BuyBallsForGems);
@@ -289,7 +289,7 @@ public class Shop : MonoBehaviour {
 	public void GrantFreeCandy()
 	{
 		Database.Data.LastCandyGrant = System.DateTime.Now;
-		Database.Data.AddCandy(2);
+		Database.Data.AddCandy(Database.FREE_CANDY);
 		Database.Save(true);
 		RefreshBar();
 	}
@@ -298,7 +298,7 @@ public class Shop : MonoBehaviour {
 	public void GrantFreeBall()
 	{
 		Database.Data.LastBallGrant = System.DateTime.Now;
-		Database.Data.AddGuide(1);
+		Database.Data.AddGuide(Database.FREE_GUIDE);
 		Database.Save(true);
 		RefreshBar();
 	}
@@ -542,7 +542,7 @@ public class Shop : MonoBehaviour {
 
 	public void OpenGemTab()
 	{
-		OpenShopWithTab(3);
+		OpenShopWithTab(GEM_TAB);
 	}
 
 	public static void RefreshBar(bool delta = true)
