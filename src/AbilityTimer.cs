@@ -41,8 +41,7 @@ public class AbilityTimer {
 
 	private bool IsCooldown() {
 		float c = GetCooldown01();
-		bool cd = c > 0f && c < 1f;
-		return cd;
+		return c > 0f && c < 1f;
 	}
 
 	public void Cancel() {

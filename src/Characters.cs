@@ -317,8 +317,7 @@ public class Characters : MonoBehaviour
         
         var ob = LinkManager.GetInstance(cd.PrefabKey);
         
-        var girl = ob.GetComponent<Character>();
-        Girl = girl;
+        Girl = ob.GetComponent<Character>();
         ob.transform.SetParent(CharAnchor);
         ob.transform.localPosition = Vector3.zero;
         ob.transform.localRotation = Quaternion.identity;

@@ -106,8 +106,7 @@ public static class Database
 
     public static string GetCharacterKey()
     {
-        var result = GetCharacter(Data.CharacterId);
-        return result.PrefabKey;
+        return GetCharacter(Data.CharacterId).PrefabKey;
     }
 
     public static CharDef GetCostume(Protagonist id)

@@ -57,9 +57,8 @@ public class Collectable : MonoBehaviour
 		{
 			return;
 		}
-		GameObject gameObject = ObjectPoolController.Instantiate(PickupEffect);
-		Starburst component = gameObject.GetComponent<Starburst>();
-		component.AttachTo(col.attachedRigidbody.transform);
+		GameObject effect = ObjectPoolController.Instantiate(PickupEffect);
+		effect.GetComponent<Starburst>().AttachTo(col.attachedRigidbody.transform);
 		UITools.Off(base.gameObject);
 		UnityEngine.Object.Destroy(base.gameObject);
 		switch (Kind)

@@ -16,10 +16,10 @@ public class LinkManager : MonoBehaviour {
 	}
 
 	public static GameObject GetInstance(string key) {
-		return Instantiate(Get(key)) as GameObject;
+		return Instantiate(Get(key));
 	}
 
 	public static GameObject GetInstance(string key, Vector3 position, Quaternion rotation) {
-		return Instantiate(Get(key), position, rotation) as GameObject;
+		return Instantiate(Get(key), position, rotation);
 	}
 }

@@ -35,7 +35,7 @@ public class PartialItem : MonoBehaviour
             return;
         }
 
-        GameObject model = Instantiate(Prefabs.Get(Current.ToString())) as GameObject;
+        GameObject model = Instantiate(Prefabs.Get(Current.ToString()));
         model.transform.SetParent(Anchor, false);
         model.transform.localRotation = Quaternion.identity;
 

@@ -12,10 +12,9 @@ public static class SystemTime
     public static double time
     {
         get {
-        	long elapsedTicks = DateTime.Now.Ticks;      
+        	long ticks = DateTime.Now.Ticks;      
         	// Ticks are 100-nanosecond units, so multiplying by 1E-7 gives seconds.
-        	double timestamp = elapsedTicks * 1E-7;        
-        	return timestamp;
+        	return ticks * 1E-7;        
   
         }
     }

@@ -29,9 +29,7 @@ public class TrueTime : MonoBehaviour
     
     public static int GetDayNum()
     {
-        var n = 1 + (int)((GetTrueTime() - GetDay(Database.Data.FirstDaily)).Ticks / OneDay.Ticks);
-
-        return n;
+        return 1 + (int)((GetTrueTime() - GetDay(Database.Data.FirstDaily)).Ticks / OneDay.Ticks);
     }
 
     public static bool IsDailyAvailable()
