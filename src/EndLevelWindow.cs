@@ -135,7 +135,7 @@ public class EndLevelWindow : MonoBehaviour
 		Freeze();
 		Shop.ShowBar();
 		Shop.RefreshBar(false);
-		// Mode values are compared by order, NoStar below Star1 below Star2 below Star3; each lock
+		// Mode values are compared by order, Unlocked below Star1 below Star2 below Star3; each lock
 		// shows while the mode is still below what its tab needs.
 		Lock1.enabled = level.Mode < LevelMode.Unlocked;
 		Lock2.enabled = level.Mode < LevelMode.Star1;
@@ -185,7 +185,7 @@ public class EndLevelWindow : MonoBehaviour
 				Tab1.isOn = true;
 
 				// A star is granted only when this run's goal is the next one missing: Star1 needs
-				// NoStar, Star2 needs Star1 and all coins, Star3 needs Star2 and a time under the
+				// Unlocked, Star2 needs Star1 and all coins, Star3 needs Star2 and a time under the
 				// limit. Replaying an earned goal logs a no-star result.
 				if (level.Mode == LevelMode.Unlocked)
 				{

@@ -304,7 +304,7 @@ public class LevelWindow : MonoBehaviour, IEventSystemHandler, IPointerClickHand
 
     public void OnTabChanged()
     {
-        // Only World levels react to tab changes; Squirrels levels hide their toggles anyway.
+        // Only Tristar levels react to tab changes; Squirrels levels hide their toggles anyway.
         if(_level.Type != LevelType.Tristar)
         {
             return;
