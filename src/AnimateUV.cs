@@ -8,7 +8,7 @@ public class AnimateUV : MonoBehaviour
     public int FirstFrame;
 
     Mesh _mesh;
-    Vector2[] _arr;
+    Vector2[] _uv;
     float _startTime;
     int _last;
 
@@ -17,7 +17,7 @@ public class AnimateUV : MonoBehaviour
         _startTime = Time.time;
         _last = FirstFrame;
         _mesh = GetComponent<MeshFilter>().mesh;
-        _arr = new [] { new Vector2(0, 0), new Vector2(1, 1), new Vector2(1, 0), new Vector2(0, 1) };
+        _uv = new [] { new Vector2(0, 0), new Vector2(1, 1), new Vector2(1, 0), new Vector2(0, 1) };
         if (RandomFrame)
         {
             FirstFrame = Random.Range(0, FramesCount);
@@ -42,10 +42,10 @@ public class AnimateUV : MonoBehaviour
     void UpdateUV(int index)
     {
         _last = index;
-        _arr[0].x = (float) index/FramesCount;
-        _arr[1].x = _arr[0].x + 1f/FramesCount;
-        _arr[2].x = _arr[1].x;
-        _arr[3].x = _arr[0].x;
-        _mesh.uv = _arr;
+        _uv[0].x = (float) index/FramesCount;
+        _uv[1].x = _uv[0].x + 1f/FramesCount;
+        _uv[2].x = _uv[1].x;
+        _uv[3].x = _uv[0].x;
+        _mesh.uv = _uv;
     }
 }

@@ -285,8 +285,8 @@ public class BlocksBoard : MonoBehaviour {
 		Cleanup();
 		index = index == -1 ? GetRandom() : index;
 		Index = index;
-		foreach (var puzzle in Puzzles[index]) {
-			Spawn(puzzle[0], puzzle[1], puzzle[2], puzzle[3]);
+		foreach (var block in Puzzles[index]) {
+			Spawn(block[0], block[1], block[2], block[3]);
 		}
 		StartCoroutine(Zoom());
 		return index;
@@ -323,15 +323,15 @@ public class BlocksBoard : MonoBehaviour {
 
 	private void Spawn(int x, int y, int w = 0, int h = 0) {
 		bool isKey = false;
-		GameObject o = null;
-		if (w == 3 && h == 1) { o = Prefab3x1; }
-		if (w == 1 && h == 3) { o = Prefab1x3; }
-		if (w == 2 && h == 1) { o = Prefab2x1; }
-		if (w == 1 && h == 2) { o = Prefab1x2; }
-		if (w == 0 && h == 0) { o = PrefabKey; w = 1; h = 2; isKey = true; }
-		var obj = Instantiate(o);
-		obj.transform.SetParent(Root, false);
-		var be = obj.GetComponent<BlocksElement>();
+		GameObject prefab = null;
+		if (w == 3 && h == 1) { prefab = Prefab3x1; }
+		if (w == 1 && h == 3) { prefab = Prefab1x3; }
+		if (w == 2 && h == 1) { prefab = Prefab2x1; }
+		if (w == 1 && h == 2) { prefab = Prefab1x2; }
+		if (w == 0 && h == 0) { prefab = PrefabKey; w = 1; h = 2; isKey = true; }
+		var go = Instantiate(prefab);
+		go.transform.SetParent(Root, false);
+		var be = go.GetComponent<BlocksElement>();
 		be.IsKey = isKey;
 		be.Width = w;
 		be.Height = h;
@@ -344,7 +344,7 @@ public class BlocksBoard : MonoBehaviour {
 		return _blocks.Any(block => block.IsFilled(x, y));
 	}
 
-	public void IsWin() {
+	public void CheckWin() {
 		var key = _blocks[0];
 		if (key.X == WinX && key.Y == WinY) {
 			Close();

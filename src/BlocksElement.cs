@@ -80,7 +80,7 @@ public class BlocksElement : MonoBehaviour, IDragHandler, IEndDragHandler, IBegi
 	public void OnEndDrag(PointerEventData eventData) {
 		AudioController.Play(SoundKey);
 		PlaceAt(Pos2X(transform.localPosition.x), Pos2Y(transform.localPosition.y));
-		if (IsKey) { Board.IsWin(); }
+		if (IsKey) { Board.CheckWin(); }
 	}
 
 	public void OnDrag(PointerEventData eventData) {

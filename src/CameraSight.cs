@@ -18,8 +18,8 @@ public class CameraSight : MonoBehaviour
 			return;
 
         var rayOrigin = Target.transform.position + Vector3.up*0.7f;
-        var camTransform = transform.position;
-        var rayDir = camTransform - rayOrigin;
+        var camPos = transform.position;
+        var rayDir = camPos - rayOrigin;
         var hits = Physics.RaycastAll(rayOrigin, rayDir, rayDir.magnitude, _layerMask);
 
         foreach (var hit in hits)

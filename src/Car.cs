@@ -23,10 +23,10 @@ public class Car : MonoBehaviour
 	// Update is called once per frame
     private void Update()
 	{
-        Vector3 a = transform.position;
-        a.y = 0;
-        Vector3 b = CurrentTarget;
-        b.y = 0;
+        Vector3 pos = transform.position;
+        pos.y = 0;
+        Vector3 targetPos = CurrentTarget;
+        targetPos.y = 0;
 
 		transform.rotation = Quaternion.RotateTowards(
 			transform.rotation, Quaternion.LookRotation(CurrentTarget - transform.position), Time.deltaTime*Turn);
@@ -35,7 +35,7 @@ public class Car : MonoBehaviour
 
         
         
-        if (Vector3.SqrMagnitude(a-b) < MinWaypointDistance*MinWaypointDistance)
+        if (Vector3.SqrMagnitude(pos-targetPos) < MinWaypointDistance*MinWaypointDistance)
         {
             Path.RequestAction(this, _wp);
         }

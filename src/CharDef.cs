@@ -49,7 +49,7 @@ public class CharDef
         TrSt ability,
         string key,
         string portrait,
-        int unlock,
+        int cost,
         UnlockCurrency curr = UnlockCurrency.Coins,
         Protagonist costumeOf = Protagonist.None
     )
@@ -60,7 +60,7 @@ public class CharDef
         this.Ability = ability.Text;
         this.PrefabKey = key;
         this.Portrait = portrait;
-        this.Cost = unlock;
+        this.Cost = cost;
         this.Curr = curr;
         this.CostumeOf = costumeOf;
     }
@@ -218,8 +218,8 @@ public class CharDef
     /// </summary>
     public bool HasOrIsCostume()
     {
-        var h = this.CostumeOf != Protagonist.None;
-        var i = this.GetCostume() != Protagonist.None;
-        return h || i;
+        var isCostume = this.CostumeOf != Protagonist.None;
+        var hasCostume = this.GetCostume() != Protagonist.None;
+        return isCostume || hasCostume;
     }
 }

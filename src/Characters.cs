@@ -112,7 +112,7 @@ public class Characters : MonoBehaviour
     private Protagonist _currentChar;
     private bool _fingerDown;
 
-    private Protagonist _curr = Protagonist.None;
+    private Protagonist _lastPreviewed = Protagonist.None;
 
     [UsedImplicitly]
     private void Awake()
@@ -352,10 +352,10 @@ public class Characters : MonoBehaviour
 
     public void PreviewCharacter(Protagonist id, bool portraitClick = false)
     {
-        if (id == _curr)
+        if (id == _lastPreviewed)
             return;
         
-        _curr = id;
+        _lastPreviewed = id;
 
         Debug.LogError("PREVIEW " + id);
 

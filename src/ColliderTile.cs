@@ -10,7 +10,7 @@ public class ColliderTile : MonoBehaviour
 #pragma warning disable
     void OnDrawGizmos()
     {
-        var gizmos = Gizmos.matrix;
+        var matrix = Gizmos.matrix;
         var color = Gizmos.color;
         
         var seed = UnityEngine.Random.seed;
@@ -30,6 +30,6 @@ public class ColliderTile : MonoBehaviour
         Gizmos.DrawCube(Vector3.zero, Vector3.one);
         
         Gizmos.color = color;
-        Gizmos.matrix = gizmos;
+        Gizmos.matrix = matrix;
     }
 }

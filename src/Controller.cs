@@ -284,17 +284,17 @@ public class Controller : MonoBehaviour
 		_interface.UseButton.onClick.RemoveListener(handler);
 	}
 
-	public void SetUseState(bool flag)
+	public void SetUseState(bool usable)
 	{
 		// Each property is written only when it differs from the wanted state.
-		if (_interface.UseButton.interactable != flag)
+		if (_interface.UseButton.interactable != usable)
 		{
-			_interface.UseButton.interactable = flag;
+			_interface.UseButton.interactable = usable;
 		}
 
-		if (_interface.UseImage.enabled != flag)
+		if (_interface.UseImage.enabled != usable)
 		{
-			_interface.UseImage.enabled = flag;
+			_interface.UseImage.enabled = usable;
 		}
 	}
 }

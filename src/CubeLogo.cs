@@ -9,7 +9,7 @@ public class CubeLogo : MonoBehaviour, IDragHandler
     private Rigidbody _rb;
     private bool _flag;
     private Quaternion _prevQ;
-    private float _a;
+    private float _rotatedAngle;
 
     private static Quaternion[] _sides = new[]{Quaternion.identity,
         Quaternion.Euler(0, 0, 180),
@@ -26,12 +26,12 @@ public class CubeLogo : MonoBehaviour, IDragHandler
 
     private void Update()
     {
-        _a += Quaternion.Angle(transform.localRotation, _prevQ);
+        _rotatedAngle += Quaternion.Angle(transform.localRotation, _prevQ);
         
-        if (_a > 45 )
+        if (_rotatedAngle > 45 )
         {
             AudioController.Play(SoundRotate);
-            _a = _a%45;
+            _rotatedAngle = _rotatedAngle%45;
             
             Database.Data.Spring++;
             Achievements.AchievLogoClicked();
@@ -42,7 +42,7 @@ public class CubeLogo : MonoBehaviour, IDragHandler
         {
             _rb.angularVelocity = Vector3.zero;
             var min = 360f;
-            var num = -1;
+            var nearest = -1;
             for (var i = 0; i < _sides.Length; i++)
             {
                 var q = _sides[i];
@@ -50,10 +50,10 @@ public class CubeLogo : MonoBehaviour, IDragHandler
                 if (dist < min)
                 {
                     min = dist;
-                    num = i;
+                    nearest = i;
                 }
             }
-            transform.localRotation = Quaternion.Slerp(transform.localRotation, _sides[num], Time.deltaTime * 1);
+            transform.localRotation = Quaternion.Slerp(transform.localRotation, _sides[nearest], Time.deltaTime * 1);
         }    
     }
 

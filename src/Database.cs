@@ -351,17 +351,17 @@ public static class Database
     {
         var fileName = String.Format("{0}{1}{2}", Application.persistentDataPath, Path.DirectorySeparatorChar, HASH_FILE);
 
-        string saveString;
+        string checksum;
         try
         {
-            saveString = File.ReadAllText(fileName);
+            checksum = File.ReadAllText(fileName);
         }
         catch (Exception)
         {
-            saveString = string.Empty;
+            checksum = string.Empty;
         }
 
-        return saveString;        
+        return checksum;        
     }
 
     private static void WriteChecksum(string str)

@@ -201,11 +201,11 @@ public class EndLevelWindow : MonoBehaviour
 					MyAnalytics.LogStar(level.Scene, 1, coins, elapsedTime, Level.Main.CandyUsed, Level.Main.GuideUsed);
 
 					// The first star also gives one candy, shown on Line2.
-					int s = 1;
+					int candy = 1;
 					UITools.On(Line2);
-					CandyBonus.text = s.ToString();
+					CandyBonus.text = candy.ToString();
 
-					Database.Data.AddCandy(s);
+					Database.Data.AddCandy(candy);
 				}
 				else
 				{
@@ -338,11 +338,11 @@ public class EndLevelWindow : MonoBehaviour
 				CharDef character = Database.GetCharacter(Database.Data.CharacterId);
 				if (character.BonusCoins > 1)
 				{
-					int smallBonus = _coins * _mul;
-					int bigBonus = Mathf.CeilToInt(smallBonus * character.BonusCoins) - smallBonus;
+					int multipliedCoins = _coins * _mul;
+					int characterBonus = Mathf.CeilToInt(multipliedCoins * character.BonusCoins) - multipliedCoins;
 
 
-					Message.text = $"{_coins} x {_mul} = {_coins * _mul} <color=green>+ {bigBonus}</color>";
+					Message.text = $"{_coins} x {_mul} = {_coins * _mul} <color=green>+ {characterBonus}</color>";
 				}
 				else
 				{

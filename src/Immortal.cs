@@ -112,10 +112,10 @@ public class Immortal : MonoBehaviour {
 			}
 		}
 
-		var dpi              = Mathf.FloorToInt(Screen.dpi * 10f / 120f);
+		var dragThreshold    = Mathf.FloorToInt(Screen.dpi * 10f / 120f);
 		var eventSystem      = GetComponentInChildren<EventSystem> ();
 
-		Debug.Log($"Possible Pixel Drag Threshold: {dpi} (old: {eventSystem.pixelDragThreshold})");
+		Debug.Log($"Possible Pixel Drag Threshold: {dragThreshold} (old: {eventSystem.pixelDragThreshold})");
 		_smallUpdate = StartCoroutine(SmallUpdate());
 	}
 
@@ -252,9 +252,9 @@ public class Immortal : MonoBehaviour {
 	private void Update() {
 		if (LoadInProgress()) {
 			var value  = GetProgress();
-			var aspect = Mathf.Lerp(0, 470, 1 - value);
+			var offset = Mathf.Lerp(0, 470, 1 - value);
 
-			Progress.rectTransform.offsetMax = new Vector2(-aspect, 0);
+			Progress.rectTransform.offsetMax = new Vector2(-offset, 0);
 		}
 	}
 

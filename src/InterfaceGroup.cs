@@ -30,8 +30,8 @@ public class InterfaceGroup : MonoBehaviour {
 	private Animator _ball;
 	private Animator _candy;
 
-	private bool _first1 = true;
-	private bool _first2 = true;
+	private bool _firstCandyReady = true;
+	private bool _firstGuideReady = true;
 
 	[UsedImplicitly]
 	private void Awake() {
@@ -52,8 +52,8 @@ public class InterfaceGroup : MonoBehaviour {
 		CandyCooldown.fillAmount = 1f;
 		Candy.interactable       = true;
 
-		if (_first1) {
-			_first1 = false;
+		if (_firstCandyReady) {
+			_firstCandyReady = false;
 		} else {
 			_candy.SetTrigger("Pulse");
 		}
@@ -87,8 +87,8 @@ public class InterfaceGroup : MonoBehaviour {
 		BallCooldown.fillAmount = 1f;
 		Ball.interactable       = true;
 
-		if (_first2) {
-			_first2 = false;
+		if (_firstGuideReady) {
+			_firstGuideReady = false;
 		} else {
 			_ball.SetTrigger("Pulse");
 		}

@@ -462,8 +462,8 @@ public class Level : MonoBehaviour {
         for (int i = 0; i < tiles.Length; i++) {
 
             Tile tile = tiles[i];
-            Vector3 vect3 = tile.transform.position;
-            int hash = Pos.GetHash(vect3.x - _floorMod.x, vect3.z - _floorMod.z);
+            Vector3 tilePos = tile.transform.position;
+            int hash = Pos.GetHash(tilePos.x - _floorMod.x, tilePos.z - _floorMod.z);
             
             if (!_tiles.ContainsKey(hash)) {
                 _tiles[hash] = tile;

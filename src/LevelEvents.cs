@@ -17,8 +17,8 @@ public class CoinCatcher : MonoBehaviour
 		}
 		else if (!Superior)
 		{
-			Collectable component = other.GetComponent<Collectable>();
-			if (!(component == null) && component.Kind == CollectableType.Coin)
+			Collectable collectable = other.GetComponent<Collectable>();
+			if (!(collectable == null) && collectable.Kind == CollectableType.Coin)
 			{
 				_coins.Add(other.transform);
 			}

@@ -223,9 +223,9 @@ public class MagicBall : MonoBehaviour
 
 
         _agent.speed = _girl.GetMaxSpeed() - MAX_DIST_TARGET;
-        Vector3 curPos = new Vector3(_girl.transform.position.x, transform.position.y, _girl.transform.position.z);
+        Vector3 girlPos = new Vector3(_girl.transform.position.x, transform.position.y, _girl.transform.position.z);
         {
-            if ((transform.position - curPos).sqrMagnitude >=  MAX_DIST_GIRL*MAX_DIST_GIRL)
+            if ((transform.position - girlPos).sqrMagnitude >=  MAX_DIST_GIRL*MAX_DIST_GIRL)
             {
                 _agent.Stop();
                 return;

@@ -12,10 +12,10 @@ public class MazeFloor : MonoBehaviour
         if (!Current)
             return;
         
-        var gizmos = Gizmos.color;
+        var oldColor = Gizmos.color;
         Gizmos.DrawWireCube(Current.transform.position, Vector3.one);
         
-        Gizmos.color = gizmos;
+        Gizmos.color = oldColor;
     }
 #pragma warning restore
 

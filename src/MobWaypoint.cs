@@ -14,12 +14,12 @@ public class MobWaypoint : MonoBehaviour
 
     private void OnDrawGizmosSelected()
     {
-        var gizmos = Gizmos.color;
+        var oldColor = Gizmos.color;
 
         Gizmos.color = Color.cyan;
         Gizmos.DrawLine(transform.position, transform.position + SpawnMod);
 
-        Gizmos.color = gizmos;
+        Gizmos.color = oldColor;
     }
 #pragma warning restore
 

@@ -89,16 +89,16 @@ public class Portal : MonoBehaviour
     {
         // The running fade is stopped first so that two fades do not fight over the alpha.
         if (_effectCoroutine != null) StopCoroutine(_effectCoroutine);
-        _effectCoroutine = StartCoroutine(PortalEffect(1f, 1.5f));
+        _effectCoroutine = StartCoroutine(FadeGlow(1f, 1.5f));
     }
 
     public void ZoneExit(Collider col)
     {
         if (_effectCoroutine != null) StopCoroutine(_effectCoroutine);
-        _effectCoroutine = StartCoroutine(PortalEffect(0f, 2f));
+        _effectCoroutine = StartCoroutine(FadeGlow(0f, 2f));
     }
 
-    private IEnumerator PortalEffect(float target, float speed)
+    private IEnumerator FadeGlow(float target, float speed)
     {
         float a = Rend.material.color.a;
         // Alpha changes by speed units per second; going from 0 to 1 at speed 1.5 takes about 0.67

@@ -53,9 +53,9 @@ public class Puddle : MonoBehaviour
 
     private void UpdateWaterRings(Character girl)
     {
-	    var jumped = girl.IsOnGround && !_ground;
+	    var landed = girl.IsOnGround && !_ground;
 	    _ground = girl.IsOnGround;
-	    if (EffectOnJump && jumped)
+	    if (EffectOnJump && landed)
 	    {
 	        _jumps++;
 	        if (_jumps >= 4)
@@ -70,7 +70,7 @@ public class Puddle : MonoBehaviour
             }
         }
 	    if (!EffectOnStep){ return; }
-        if ((girl.Speed > 0.01f && _ground) || jumped)
+        if ((girl.Speed > 0.01f && _ground) || landed)
 	    {
 	        if (Time.time - _lastTime > 0.2f)
 	        {

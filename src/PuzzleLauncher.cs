@@ -17,15 +17,15 @@ public class PuzzleLauncher : MonoBehaviour {
 	private IEnumerator LaunchDelayed() {
 		yield return new WaitForSeconds(0.5f);
 		_index = MinigameRoot.Main.Launch(_index);
-		MinigameRoot.Main.Board.OnPuzzleResult.AddListener(Call);
+		MinigameRoot.Main.Board.OnPuzzleResult.AddListener(HandlePuzzleResult);
 		Time.timeScale = 0f;
 	}
 
-	private void Call(bool res, int index) {
+	private void HandlePuzzleResult(bool res, int index) {
 		AdMob.Show();
 		Time.timeScale = 1f;
 		MinigameRoot.Main.Close();
-		MinigameRoot.Main.Board.OnPuzzleResult.RemoveListener(Call);
+		MinigameRoot.Main.Board.OnPuzzleResult.RemoveListener(HandlePuzzleResult);
 		if (res) { Handler.DoOpen(); _solved = true; }
 	}
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 public class RotateSky : MonoBehaviour
 {
     private static MeshRenderer _rend;
-    private static float _a;
+    private static float _angle;
 
     void Awake()
     {
@@ -30,8 +30,8 @@ public class RotateSky : MonoBehaviour
     {
         // The static angle is never reset, so a new sky carries on the rotation from where the
         // last one stopped.
-        _a += Time.deltaTime * 2;
-        Quaternion q = Quaternion.Euler(0, 0, _a);
+        _angle += Time.deltaTime * 2;
+        Quaternion q = Quaternion.Euler(0, 0, _angle);
         Matrix4x4 m = Matrix4x4.TRS(Vector3.zero, q, Vector3.one);
         _rend.sharedMaterial.SetMatrix("_Rotation", m);
     }

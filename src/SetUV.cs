@@ -12,7 +12,7 @@ public class SetUV : MonoBehaviour
     {
         var mesh = GetComponent<MeshFilter>().mesh;
 
-        var arr = new[] {new Vector2(0, 0), new Vector2(1, 1), new Vector2(1, 0), new Vector2(0, 1)};
+        var uvs = new[] {new Vector2(0, 0), new Vector2(1, 1), new Vector2(1, 0), new Vector2(0, 1)};
 
         float u = 1f/Width;
         float v = 1f/Height;
@@ -21,11 +21,11 @@ public class SetUV : MonoBehaviour
         float xx = x + u;
         float yy = y + v;
 
-        arr[0] = new Vector2(x, y);
-        arr[1] = new Vector2(xx, yy);
-        arr[2] = new Vector2(xx, y);
-        arr[3] = new Vector2(x, yy);
+        uvs[0] = new Vector2(x, y);
+        uvs[1] = new Vector2(xx, yy);
+        uvs[2] = new Vector2(xx, y);
+        uvs[3] = new Vector2(x, yy);
 
-        mesh.uv = arr;
+        mesh.uv = uvs;
     }
 }

@@ -101,7 +101,7 @@ public class Shop : MonoBehaviour {
 
 	private bool _adRequested;
 
-	private int _c;
+	private int _adPolls;
 
 	private string SoundTab = "tab";
 
@@ -307,7 +307,7 @@ public class Shop : MonoBehaviour {
 	{
 		while (!Advertisement.IsReady("rewardedVideo"))
 		{
-			if (++_c > 20)
+			if (++_adPolls > 20)
 			{
 				HandleShowResult(ShowResult.Failed);
 				yield break;
@@ -327,7 +327,7 @@ public class Shop : MonoBehaviour {
 		{
 			Advertisement.debugLevel = Advertisement.DebugLevel.DEBUG;
 			_adRequested = true;
-			_c = 0;
+			_adPolls = 0;
 			StartCoroutine(ShowAdWhenReady());
 		}
 	}
@@ -349,7 +349,7 @@ public class Shop : MonoBehaviour {
 			throw new ArgumentOutOfRangeException("obj", obj, null);
 		}
 		_adRequested = false;
-		Debug.LogFormat("Ticks: {0}", _c);
+		Debug.LogFormat("Ticks: {0}", _adPolls);
 	}
 
 	private void BuyInfEnergyForGems(int amount, float price)
@@ -552,21 +552,21 @@ public class Shop : MonoBehaviour {
 
 	private void DoRefreshBar(bool delta = true)
 	{
-		int delta2 = Database.Data.Purse - _coins;
-		int delta3 = Database.Data.Candy - _candy;
-		int delta4 = Database.Data.GuideBall - _guides;
-		int delta5 = Database.Data.Gems - _gems;
-		int delta6 = Database.Data.Energy - _energy;
+		int coinsDelta = Database.Data.Purse - _coins;
+		int candyDelta = Database.Data.Candy - _candy;
+		int guidesDelta = Database.Data.GuideBall - _guides;
+		int gemsDelta = Database.Data.Gems - _gems;
+		int energyDelta = Database.Data.Energy - _energy;
 		_coins = Database.Data.Purse;
 		_candy = Database.Data.Candy;
 		_guides = Database.Data.GuideBall;
 		_gems = Database.Data.Gems;
 		_energy = Database.Data.Energy;
-		Apply(0, _coins, delta2, delta, ref _coins0);
-		Apply(1, _candy, delta3, delta, ref _candy0);
-		Apply(2, _guides, delta4, delta, ref _guides0);
-		Apply(3, _gems, delta5, delta, ref _gems0);
-		Apply(4, _energy, delta6, delta, ref _energy0);
+		Apply(0, _coins, coinsDelta, delta, ref _coins0);
+		Apply(1, _candy, candyDelta, delta, ref _candy0);
+		Apply(2, _guides, guidesDelta, delta, ref _guides0);
+		Apply(3, _gems, gemsDelta, delta, ref _gems0);
+		Apply(4, _energy, energyDelta, delta, ref _energy0);
 		Counters[4].text = ((!Database.Data.UnlimitedPower) ? $"{Database.Data.Energy} / {Database.MAX_ENERGY}" : Local.T._("INFINITE"));
 	}
 

@@ -15,38 +15,38 @@ public class StartPoint : MonoBehaviour {
 
     private void Start() {
 
-        Transform px;
+        Transform spawnPoint;
         if (Semaphore.LastRunMode == LevelRunMode.Home) {
             // Respawn at LAST point while in Home level
             switch (Immortal.PrevScreen) {
                 case GameScreens.MainMenu:
-                    px = LibFromMenu;
+                    spawnPoint = LibFromMenu;
                     break;
                 case GameScreens.Map:
-                    px = LibFromMap;
+                    spawnPoint = LibFromMap;
                     break;
                 case GameScreens.Character:
-                    px = LibFromChars;
+                    spawnPoint = LibFromChars;
                     break;
                 case GameScreens.Cards:
-                    px = LibFromCards;
+                    spawnPoint = LibFromCards;
                     break;
                 case GameScreens.Cthulhu:
-                    px = LibFromCthulhu;
+                    spawnPoint = LibFromCthulhu;
                     break;
                 default:
-                    px = transform;
+                    spawnPoint = transform;
                     break;
             }
         }
         else {
             // Respawn at START point while in normal level
-            px = transform;
+            spawnPoint = transform;
             if (WalkTo != null) Level.Main.EnableSkipWalk();
         }
 
-        Vector3 pos = px.position;
-        Quaternion rot = px.rotation;
+        Vector3 pos = spawnPoint.position;
+        Quaternion rot = spawnPoint.rotation;
 
         // Recalculate NavMesh coordinates
         NavMeshHit hit;

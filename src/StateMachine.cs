@@ -10,21 +10,21 @@ public class StateMachine : MonoBehaviour
     {
         Str.Append(state);
 
-        var test = Str.ToString();
+        var history = Str.ToString();
         
         if (Str.Length > 128)
         {
             Str.Length = 0;
         }
         
-        if (test.Contains("IA1A2ZEN"))
+        if (history.Contains("IA1A2ZEN"))
         {
             Str.Length = 0;
             AudioController.Play("coins_done");
             SystemMessage.Add("EASTER EGG #0001 DETECTED\n-RalbeFen", 4);
         }
 
-        if (test.Contains("A1NI"))
+        if (history.Contains("A1NI"))
         {
             Str.Length = 0;
             Immortal.Main.SwitchFps();

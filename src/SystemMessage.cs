@@ -19,11 +19,11 @@ public class SystemMessage : MonoBehaviour
 
 	public static void Add(string msg, float time = 4f)
 	{
-		TextMeshProUGUI textMeshProUGUI = Object.Instantiate(_main.Prefab);
-		textMeshProUGUI.transform.SetParent(_main.transform);
-		textMeshProUGUI.transform.localScale = Vector3.one;
-		textMeshProUGUI.text = msg;
-		Object.DestroyObject(textMeshProUGUI.gameObject, time);
-		Debug.LogError("[SYSTEM] " + msg, textMeshProUGUI.gameObject);
+		TextMeshProUGUI label = Object.Instantiate(_main.Prefab);
+		label.transform.SetParent(_main.transform);
+		label.transform.localScale = Vector3.one;
+		label.text = msg;
+		Object.DestroyObject(label.gameObject, time);
+		Debug.LogError("[SYSTEM] " + msg, label.gameObject);
 	}
 }

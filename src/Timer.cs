@@ -17,7 +17,7 @@ public class Timer : MonoBehaviour
     private bool _timeout;
     private bool _timeout10;
     private float _startTime;
-    private bool _timer;
+    private bool _running;
 
     public float ElapsedTime;
     public float TimeLimit;
@@ -36,7 +36,7 @@ public class Timer : MonoBehaviour
         {
             StopTimer();
         }
-        if (_timer)
+        if (_running)
         {
             var t = Time.time - _startTime;
             ElapsedTime = t;
@@ -79,7 +79,7 @@ public class Timer : MonoBehaviour
     public void StartTimer()
     {
         _startTime = Time.time;
-        _timer = true;
+        _running = true;
     }
 
     public void StopTimer()
@@ -89,6 +89,6 @@ public class Timer : MonoBehaviour
         {
             s.Stop();
         }
-        _timer = false;
+        _running = false;
     }
 }

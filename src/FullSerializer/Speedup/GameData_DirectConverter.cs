@@ -130,8 +130,8 @@ namespace FullSerializer.Speedup
 			{ Protagonist t_character_id = model.CharacterId;
 				result += DeserializeMember (data, "CharacterId", out t_character_id); model.CharacterId = t_character_id; }
 
-			{ var t_collected_tags = model.CollectedTokens;
-				result += DeserializeMember (data, "CollectedTokens", out t_collected_tags); model.CollectedTokens = t_collected_tags; }
+			{ var t_collected_tokens = model.CollectedTokens;
+				result += DeserializeMember (data, "CollectedTokens", out t_collected_tokens); model.CollectedTokens = t_collected_tokens; }
 
 			{ string t_last_level = model.LastLevel;
 				result += DeserializeMember (data, "LastLevel", out t_last_level); model.LastLevel = t_last_level; }

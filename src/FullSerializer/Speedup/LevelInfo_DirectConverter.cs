@@ -23,8 +23,8 @@ namespace FullSerializer.Speedup
         protected override fsResult DoDeserialize(Dictionary<string, fsData> data, ref LevelInfo model) {
             var result = fsResult.Success;
 
-			{ int t_bestScore = model.BestTimeMs;
-			result += DeserializeMember(data, "Best", out t_bestScore); model.BestTimeMs = t_bestScore;}
+			{ int t_bestTime = model.BestTimeMs;
+			result += DeserializeMember(data, "Best", out t_bestTime); model.BestTimeMs = t_bestTime;}
 
 			{ LevelMode t_loadMode = model.Mode;
 			result += DeserializeMember(data, "Mode", out t_loadMode); model.Mode = t_loadMode; }
